@@ -1,0 +1,23 @@
+using UnityEngine;
+/// <summary>
+/// Lookup for scene objects by id. Init must run to set the static instance.
+/// </summary>
+public class SOCollection : MonoBehaviour
+{
+    static SOCollection instance;
+
+    public void Init()
+    {
+        instance = this;
+    }
+
+    public static SceneObject Create(int id)
+    {
+        return null;
+    }
+
+    public static SceneObject GetInfo(int id)
+    {
+        return null;
+    }
+}
