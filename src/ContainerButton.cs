@@ -74,7 +74,12 @@ public class ContainerButton : MonoBehaviour, IBeginDragHandler, IDragHandler, I
 
     public void AddEvent(Action action, Button action_button, string action_name)
     {
-
+        bce_self.AddListener(() =>
+        {
+            action_button.onClick.RemoveAllListeners();
+            action_button.onClick.AddListener(() => { action(); });
+            action_button.GetComponentInChildren<Text>().text = action_name;
+        });
     }
 
     public void OnEndDrag(PointerEventData eventData)

@@ -122,7 +122,7 @@ public class Enemy : MonoBehaviour, IDamagable
 
     public void Attack()
     {
-
+        MainController.Instance.hp.Value -= attack_damage;
     }
 
     /// <summary>

@@ -75,6 +75,7 @@ public class MainController : MonoBehaviour {
     {
         StartCoroutine(crtHunger());
         StartCoroutine(crtRayCast());
+        StartCoroutine(crtCheckWater());
         isGame = true;
         // Setting true then false makes subscribers see a change and start from false.
         isAction.Value = true;
@@ -336,6 +337,10 @@ public class MainController : MonoBehaviour {
         if(database.hp <= 0){
             hp.Value = 100;
             food.Value = 100;
+        }
+        else{
+            hp.Value = database.hp;
+            food.Value = database.food;
         }
         level.Value = database.level;
         xp.Value = database.xp;

@@ -19,9 +19,10 @@ public class PlayerContainer : Container
     protected override void SetSlot(int so_id, int count)
     {
         var SO = SOCollection.GetInfo(so_id);
+        var button = System.Array.Find(buttons, b => b.id <= 0);
 
-        buttons[0].Set(SOCollection.GetInfo(so_id), count);
-        buttons[0].AddEvent(() => { ActionDrop(so_id); }, action_button1, "Drop");
+        button.Set(SOCollection.GetInfo(so_id), count);
+        button.AddEvent(() => { ActionDrop(so_id); }, action_button1, "Drop");
     }
 
     /// <summary>
@@ -37,7 +38,7 @@ public class PlayerContainer : Container
 
     void ActionDrop(int so_id)
     {
-        container.Remove(so_id);
+        data.Remove(so_id);
     }
 
 }

@@ -13,11 +13,11 @@ public class SOCollection : MonoBehaviour
 
     public static SceneObject Create(int id)
     {
-        return null;
+        return Instantiate(GetInfo(id).gameObject).GetComponent<SceneObject>();
     }
 
     public static SceneObject GetInfo(int id)
     {
-        return null;
+        return MainController.Instance.sceneObjectCollection.SoList[id];
     }
 }

@@ -46,3 +46,24 @@ public class WorldObject
         this.rotation = rotation;
     }
 }
+[Serializable]
+public class Vec3
+{
+    public float x;
+    public float y;
+    public float z;
+    public Vec3(float x, float y, float z)
+    {
+        this.x = x;
+        this.y = y;
+        this.z = z;
+    }
+    public static explicit operator Vec3(Vector3 v)
+    {
+        return new Vec3(v.x, v.y, v.z);
+    }
+    public static implicit operator Vector3(Vec3 v)
+    {
+        return new Vector3(v.x, v.y, v.z);
+    }
+}

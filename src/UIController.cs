@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using DG.Tweening;
 using UniRx;
 using System.Linq;
-using Craft;
+using static Craft;
 using System;
 
 public class UIController : MonoBehaviour {

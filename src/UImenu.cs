@@ -1,4 +1,3 @@
-using Assets.Scripts.UI;
 using System.Collections.Generic;
 using System.Collections;
 using DG.Tweening;

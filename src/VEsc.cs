@@ -1,11 +1,9 @@
-using Galromex.Library;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Advertisements;
 using UnityEngine.UI;
 using UniRx;
-using UniRx.Toolkit;
 using UniRx.Triggers;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using Galromex.Library;
 using System;
 using System.Collections;
 using System.Collections.Generic;
