@@ -325,6 +325,10 @@ public class MainController : MonoBehaviour {
             ui.weaponItem.gameObject.GetComponent<UnityEngine.UI.Button>().enabled = false;
             ui.soItemSelectForAction = null;
         }
+        foreach (Transform building in buildTrans)
+        {
+            Destroy(building.gameObject);
+        }
         foreach (var obj in database.worldObjectList)
         {
             builder.CreatBuildObject(sceneObjectCollection.SoList[obj.id].gameObject, obj.position, obj.rotation, sceneObjectCollection.SoList[obj.id].name);

@@ -16,6 +16,7 @@ public class VSound : MonoBehaviour {
     /// Counts sounds playing across all instances, and caps overlapping replays at 10.
     /// </summary>
     private static int voices = 0;
+    private int ownVoices;
 
     //свойства скрипта
     private AudioSource source;
@@ -110,6 +111,8 @@ public class VSound : MonoBehaviour {
     }
 
     private void OnDestroy() {
+        // Voices still playing when the object goes (a scene load) are given back.
+        voices -= ownVoices;
         clips.Remove(source.clip);
         clipsName.Remove(source.clip.name);
     }
@@ -147,8 +150,10 @@ public class VSound : MonoBehaviour {
             source.Play();
             voices++;
         }
+        ownVoices++;
         // The wait is in scaled time, so with time paused the voice slot is not released.
         yield return new WaitForSeconds(source.clip.length);
         voices--;
+        ownVoices--;
     }
 }

@@ -1,6 +1,4 @@
-// Stand-in for the DOTween plug-in (namespace DG.Tweening): the DO... shortcuts the game scripts
-// call on Transform, Material, CanvasGroup, Image and Text, with SetEase, SetLoops and OnComplete.
-// Tweens run on scaled time, stepped once a frame from the engine's Tick.
+// Stand-in for the DOTween plug-in (DG.Tweening): tweens stepped once a frame from Engine.Tick on scaled time.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -12,358 +10,158 @@ namespace DG.Tweening
 
     public enum Ease
     {
-        Linear,
-        InSine,
-        OutSine,
-        InOutSine,
-        InQuad,
-        OutQuad,
-        InOutQuad,
-        InCubic,
-        OutCubic,
-        InOutCubic,
-        InBack,
-        OutBack,
-        InOutBack
+        Linear, OutQuad, InBack, InOutSine
     }
 
     public enum LoopType
     {
-        Restart,
-        Yoyo
+        Restart, Yoyo
     }
 
-    /// <summary>
-    /// A running animation of one value. It reads its start value on its first update (the frame
-    /// it was made in, or the next one when made during the tween step), then moves to the end
-    /// value over its duration with its ease.
-    /// </summary>
-    public abstract class Tween
+    // Reads its start value at its first update, then moves to the end value over its duration with its ease.
+    public sealed class Tweener
     {
-        internal object target;
-        internal float duration;
-        internal Ease ease = Ease.OutQuad;
-        internal int loops = 1;
-        internal LoopType loopType = LoopType.Restart;
-        internal TweenCallback onComplete;
-        internal float elapsed;
-        internal bool started;
-        internal bool completed;
-        internal bool killed;
-
-        internal bool Finished
-        {
-            get { return completed || killed; }
-        }
-
-        /// <summary>Reads the start value.</summary>
-        internal abstract void Begin();
-
-        /// <summary>Sets the value at an eased position, 0 the start and 1 the end.</summary>
-        internal abstract void Apply(float position);
-
-        /// <summary>Sets exactly the start (false) or the end (true) value.</summary>
-        internal abstract void ApplyExact(bool end);
-    }
-
-    public abstract class Tweener : Tween
-    {
-    }
-
-    internal sealed class ValueTweener<T> : Tweener
-    {
-        private readonly Func<T> getter;
-        private readonly Action<T> setter;
-        private readonly Func<T, T, float, T> lerp;
-        private readonly Func<T, T, T> adjustEnd;
-        private T start;
-        private T end;
-
-        internal ValueTweener(object target, Func<T> getter, Action<T> setter, T end, float duration,
-            Func<T, T, float, T> lerp, Func<T, T, T> adjustEnd = null)
-        {
-            this.target = target;
-            this.getter = getter;
-            this.setter = setter;
-            this.end = end;
-            this.duration = duration;
-            this.lerp = lerp;
-            this.adjustEnd = adjustEnd;
-        }
-
-        internal override void Begin()
-        {
-            start = getter();
-            if (adjustEnd != null)
-            {
-                end = adjustEnd(start, end);
-            }
-        }
-
-        internal override void Apply(float position)
-        {
-            setter(lerp(start, end, position));
-        }
-
-        internal override void ApplyExact(bool atEnd)
-        {
-            setter(atEnd ? end : start);
-        }
-    }
-
-    /// <summary>
-    /// Steps every live tween once a frame.
-    /// </summary>
-    internal static class TweenRunner
-    {
-        private const float Epsilon = 1e-5f;
-        private static readonly List<Tween> active = new List<Tween>();
+        private static readonly List<Tweener> active = new();
         private static bool hooked;
 
-        internal static T Launch<T>(T tween) where T : Tween
+        internal UnityEngine.Object target;
+        internal float duration, elapsed;
+        internal Ease ease = Ease.OutQuad;
+        internal int loops = 1;
+        internal LoopType loopType;
+        internal TweenCallback onComplete;
+        internal bool completed, killed;
+        internal Action<float> apply;
+        internal Action<bool> applyExact;
+
+        private bool Finished => completed || killed;
+        private bool TargetDestroyed => target is not null && target == null;
+
+        internal Tweener Launch()
         {
-            if (IsTargetDestroyed(tween))
+            if (TargetDestroyed)
             {
-                tween.killed = true;
-                return tween;
+                killed = true;
             }
-            if (tween.duration <= 0f)
+            else if (duration <= 0f)
             {
-                // A zero duration sets the end value at once; OnComplete, attached after this,
-                // then runs at once too.
-                tween.started = true;
-                tween.Begin();
-                tween.ApplyExact(true);
-                tween.completed = true;
-                return tween;
+                // Set at once; OnComplete, attached after this, then runs at once too.
+                applyExact(true);
+                completed = true;
             }
-            if (!hooked)
+            else
             {
-                Engine.Tick += Step;
-                hooked = true;
+                if (!hooked)
+                {
+                    Engine.Tick += Step;
+                    hooked = true;
+                }
+                active.Add(this);
             }
-            active.Add(tween);
-            return tween;
+            return this;
         }
 
         private static void Step()
         {
-            float deltaTime = Time.deltaTime;
             // Tweens made by a callback during this step wait for the next frame.
+            float deltaTime = Time.deltaTime;
             int count = active.Count;
             for (int i = 0; i < count; i++)
             {
-                Tween tween = active[i];
-                if (!tween.Finished)
+                if (!active[i].Finished)
                 {
-                    Advance(tween, deltaTime);
+                    active[i].Advance(deltaTime);
                 }
             }
             active.RemoveAll(t => t.Finished);
         }
 
-        private static void Advance(Tween tween, float deltaTime)
+        private void Advance(float deltaTime)
         {
-            if (IsTargetDestroyed(tween))
+            if (TargetDestroyed)
             {
-                tween.killed = true;
+                killed = true;
                 return;
             }
             try
             {
-                if (!tween.started)
-                {
-                    tween.started = true;
-                    tween.Begin();
-                }
-                tween.elapsed += deltaTime;
-                float duration = tween.duration;
-                if (tween.loops > 0 && tween.elapsed >= duration * tween.loops - Epsilon)
+                elapsed += deltaTime;
+                if (loops > 0 && elapsed >= duration * loops - 1e-5f)
                 {
                     // A yoyo with an even number of loops ends back at the start.
-                    bool endsBackward = tween.loopType == LoopType.Yoyo && (tween.loops - 1) % 2 == 1;
-                    tween.ApplyExact(!endsBackward);
-                    tween.completed = true;
+                    applyExact(loopType != LoopType.Yoyo || loops % 2 == 1);
+                    completed = true;
                 }
                 else
                 {
-                    if (tween.loops < 0 && tween.elapsed >= 2f * duration)
+                    if (loops < 0 && elapsed >= 2f * duration)
                     {
-                        // Endless: keep the clock small, two loops at a time so a yoyo keeps
-                        // its direction.
-                        tween.elapsed %= 2f * duration;
+                        // Endless: keep the clock small, two loops at a time so a yoyo keeps its direction.
+                        elapsed %= 2f * duration;
                     }
-                    int cycle = (int)(tween.elapsed / duration);
-                    float position = (tween.elapsed - cycle * duration) / duration;
-                    if (tween.loopType == LoopType.Yoyo && cycle % 2 == 1)
-                    {
-                        position = 1f - position;
-                    }
-                    tween.Apply(Evaluate(tween.ease, position));
+                    int cycle = (int)(elapsed / duration);
+                    float position = (elapsed - cycle * duration) / duration;
+                    apply(Evaluate(loopType == LoopType.Yoyo && cycle % 2 == 1 ? 1f - position : position));
                 }
             }
             catch (Exception e)
             {
-                Debug.LogError(e.ToString());
-                tween.killed = true;
+                Debug.LogError(e);
+                killed = true;
                 return;
             }
-            if (tween.completed)
+            if (completed)
             {
-                Complete(tween);
+                Complete();
             }
         }
 
-        internal static void Complete(Tween tween)
+        internal void Complete()
         {
-            TweenCallback callback = tween.onComplete;
-            tween.onComplete = null;
-            if (callback == null)
-            {
-                return;
-            }
+            TweenCallback callback = onComplete;
+            onComplete = null;
             try
             {
-                callback();
+                callback?.Invoke();
             }
             catch (Exception e)
             {
-                // As DOTween does: a failing callback is logged, the other tweens go on.
-                Debug.LogError(e.ToString());
+                Debug.LogError(e);
             }
         }
 
-        private static bool IsTargetDestroyed(Tween tween)
+        private float Evaluate(float t) => ease switch
         {
-            UnityEngine.Object unityObject = tween.target as UnityEngine.Object;
-            return !ReferenceEquals(unityObject, null) && unityObject == null;
-        }
-
-        internal static float Evaluate(Ease ease, float t)
-        {
-            const float back = 1.70158f;
-            const float halfPi = MathF.PI * 0.5f;
-            switch (ease)
-            {
-                case Ease.Linear:
-                    return t;
-                case Ease.InSine:
-                    return 1f - MathF.Cos(t * halfPi);
-                case Ease.OutSine:
-                    return MathF.Sin(t * halfPi);
-                case Ease.InOutSine:
-                    return -0.5f * (MathF.Cos(MathF.PI * t) - 1f);
-                case Ease.InQuad:
-                    return t * t;
-                case Ease.OutQuad:
-                    return -t * (t - 2f);
-                case Ease.InOutQuad:
-                    return t < 0.5f ? 2f * t * t : -1f + (4f - 2f * t) * t;
-                case Ease.InCubic:
-                    return t * t * t;
-                case Ease.OutCubic:
-                    {
-                        float u = t - 1f;
-                        return u * u * u + 1f;
-                    }
-                case Ease.InOutCubic:
-                    {
-                        if (t < 0.5f)
-                        {
-                            return 4f * t * t * t;
-                        }
-                        float u = 2f * t - 2f;
-                        return 0.5f * u * u * u + 1f;
-                    }
-                case Ease.InBack:
-                    return t * t * ((back + 1f) * t - back);
-                case Ease.OutBack:
-                    {
-                        float u = t - 1f;
-                        return u * u * ((back + 1f) * u + back) + 1f;
-                    }
-                case Ease.InOutBack:
-                    {
-                        const float s = back * 1.525f;
-                        float u = t * 2f;
-                        if (u < 1f)
-                        {
-                            return 0.5f * (u * u * ((s + 1f) * u - s));
-                        }
-                        u -= 2f;
-                        return 0.5f * (u * u * ((s + 1f) * u + s) + 2f);
-                    }
-                default:
-                    return t;
-            }
-        }
-
-        internal static float LerpFloat(float a, float b, float t)
-        {
-            return a + (b - a) * t;
-        }
-
-        internal static Vector3 LerpVector(Vector3 a, Vector3 b, float t)
-        {
-            return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
-        }
-
-        internal static Color LerpColor(Color a, Color b, float t)
-        {
-            return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
-        }
-
-        /// <summary>
-        /// The end angles moved by whole turns to lie within half a turn of the start, per axis.
-        /// </summary>
-        internal static Vector3 ShortestEuler(Vector3 start, Vector3 end)
-        {
-            return new Vector3(start.x + DeltaAngle(start.x, end.x), start.y + DeltaAngle(start.y, end.y), start.z + DeltaAngle(start.z, end.z));
-        }
-
-        private static float DeltaAngle(float from, float to)
-        {
-            float delta = (to - from) % 360f;
-            if (delta > 180f)
-            {
-                delta -= 360f;
-            }
-            else if (delta < -180f)
-            {
-                delta += 360f;
-            }
-            return delta;
-        }
+            Ease.OutQuad => -t * (t - 2f),
+            Ease.InBack => t * t * ((1.70158f + 1f) * t - 1.70158f),
+            Ease.InOutSine => -0.5f * (MathF.Cos(MathF.PI * t) - 1f),
+            _ => t,
+        };
     }
 
     public static class TweenSettingsExtensions
     {
-        public static T SetEase<T>(this T tween, Ease ease) where T : Tween
+        public static Tweener SetEase(this Tweener tween, Ease ease)
         {
             tween.ease = ease;
             return tween;
         }
 
-        /// <summary>
-        /// loops -1 repeats forever (and never completes).
-        /// </summary>
-        public static T SetLoops<T>(this T tween, int loops, LoopType loopType = LoopType.Restart) where T : Tween
+        // loops -1 repeats forever (and never completes).
+        public static Tweener SetLoops(this Tweener tween, int loops, LoopType loopType)
         {
-            tween.loops = loops == 0 ? 1 : (loops < 0 ? -1 : loops);
+            tween.loops = loops == 0 ? 1 : Math.Max(loops, -1);
             tween.loopType = loopType;
             return tween;
         }
 
-        /// <summary>
-        /// Runs once when the tween ends (not when it is dropped because its target was destroyed).
-        /// </summary>
-        public static T OnComplete<T>(this T tween, TweenCallback action) where T : Tween
+        // Runs once when the tween ends, not when it is dropped because its target was destroyed.
+        public static Tweener OnComplete(this Tweener tween, TweenCallback action)
         {
             tween.onComplete = action;
             if (tween.completed)
             {
-                // Zero-duration tweens are already complete when this is attached.
-                TweenRunner.Complete(tween);
+                tween.Complete();
             }
             return tween;
         }
@@ -371,93 +169,81 @@ namespace DG.Tweening
 
     public static class ShortcutExtensions
     {
-        public static Tweener DOMove(this Transform target, Vector3 endValue, float duration)
-        {
-            return TweenRunner.Launch(new ValueTweener<Vector3>(target,
-                () => target.position, v => target.position = v, endValue, duration, TweenRunner.LerpVector));
-        }
+        public static Tweener DOMove(this Transform target, Vector3 endValue, float duration) =>
+            To(target, () => target.position, v => target.position = v, endValue, duration, Vector3.LerpUnclamped);
 
-        public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration)
-        {
-            return TweenRunner.Launch(new ValueTweener<Vector3>(target,
-                () => target.localPosition, v => target.localPosition = v, endValue, duration, TweenRunner.LerpVector));
-        }
+        public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration) =>
+            To(target, () => target.localPosition, v => target.localPosition = v, endValue, duration, Vector3.LerpUnclamped);
 
-        /// <summary>
-        /// Turns the world rotation to the euler angles, the short way round on each axis.
-        /// </summary>
-        public static Tweener DORotate(this Transform target, Vector3 endValue, float duration)
-        {
-            return TweenRunner.Launch(new ValueTweener<Vector3>(target,
-                () => target.eulerAngles, v => target.rotation = Quaternion.Euler(v), endValue, duration,
-                TweenRunner.LerpVector, TweenRunner.ShortestEuler));
-        }
+        // Rotations turn the short way round on each axis.
+        public static Tweener DORotate(this Transform target, Vector3 endValue, float duration) =>
+            To(target, () => target.eulerAngles, v => target.rotation = Quaternion.Euler(v), endValue, duration, Vector3.LerpUnclamped, ShortestEuler);
 
-        /// <summary>
-        /// Turns the local rotation to the euler angles, the short way round on each axis.
-        /// </summary>
-        public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration)
-        {
-            return TweenRunner.Launch(new ValueTweener<Vector3>(target,
-                () => target.localEulerAngles, v => target.localRotation = Quaternion.Euler(v), endValue, duration,
-                TweenRunner.LerpVector, TweenRunner.ShortestEuler));
-        }
+        public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration) =>
+            To(target, () => target.localEulerAngles, v => target.localRotation = Quaternion.Euler(v), endValue, duration, Vector3.LerpUnclamped, ShortestEuler);
 
-        public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
-        {
-            return TweenRunner.Launch(new ValueTweener<Vector3>(target,
-                () => target.localScale, v => target.localScale = v, endValue, duration, TweenRunner.LerpVector));
-        }
+        public static Tweener DOScale(this Transform target, float endValue, float duration) =>
+            To(target, () => target.localScale, v => target.localScale = v, new Vector3(endValue, endValue, endValue), duration, Vector3.LerpUnclamped);
 
-        public static Tweener DOScale(this Transform target, float endValue, float duration)
-        {
-            return DOScale(target, new Vector3(endValue, endValue, endValue), duration);
-        }
+        public static Tweener DOColor(this Material target, Color endValue, float duration) =>
+            To(target, () => target.color, v => target.color = v, endValue, duration, Color.LerpUnclamped);
 
-        public static Tweener DOColor(this Material target, Color endValue, float duration)
-        {
-            return TweenRunner.Launch(new ValueTweener<Color>(target,
-                () => target.color, v => target.color = v, endValue, duration, TweenRunner.LerpColor));
-        }
+        public static Tweener DOFade(this CanvasGroup target, float endValue, float duration) =>
+            To(target, () => target.alpha, v => target.alpha = v, endValue, duration, Lerp);
 
-        public static Tweener DOFade(this CanvasGroup target, float endValue, float duration)
-        {
-            return TweenRunner.Launch(new ValueTweener<float>(target,
-                () => target.alpha, v => target.alpha = v, endValue, duration, TweenRunner.LerpFloat));
-        }
+        public static Tweener DOFade(this Graphic target, float endValue, float duration) =>
+            To(target, () => target.color.a, v => target.color = WithAlpha(target.color, v), endValue, duration, Lerp);
 
-        /// <summary>
-        /// Fades the alpha of the image's color.
-        /// </summary>
-        public static Tweener DOFade(this Image target, float endValue, float duration)
+        public static Tweener DOFillAmount(this Image target, float endValue, float duration) =>
+            To(target, () => target.fillAmount, v => target.fillAmount = v, endValue, duration, Lerp);
+
+        private static Tweener To<T>(UnityEngine.Object target, Func<T> get, Action<T> set, T end, float duration,
+            Func<T, T, float, T> lerp, Func<T, T, T> adjustEnd = null)
         {
-            return TweenRunner.Launch(new ValueTweener<float>(target,
-                () => target.color.a, v =>
+            T start = default;
+            bool started = false;
+            void Begin()
+            {
+                if (!started)
                 {
-                    Color color = target.color;
-                    color.a = v;
-                    target.color = color;
-                }, endValue, duration, TweenRunner.LerpFloat));
-        }
-
-        /// <summary>
-        /// Fades the alpha of the text's color.
-        /// </summary>
-        public static Tweener DOFade(this Text target, float endValue, float duration)
-        {
-            return TweenRunner.Launch(new ValueTweener<float>(target,
-                () => target.color.a, v =>
+                    started = true;
+                    start = get();
+                    end = adjustEnd == null ? end : adjustEnd(start, end);
+                }
+            }
+            return new Tweener
+            {
+                target = target,
+                duration = duration,
+                apply = position =>
                 {
-                    Color color = target.color;
-                    color.a = v;
-                    target.color = color;
-                }, endValue, duration, TweenRunner.LerpFloat));
+                    Begin();
+                    set(lerp(start, end, position));
+                },
+                applyExact = atEnd =>
+                {
+                    Begin();
+                    set(atEnd ? end : start);
+                },
+            }.Launch();
         }
 
-        public static Tweener DOFillAmount(this Image target, float endValue, float duration)
+        private static float Lerp(float a, float b, float t) => a + (b - a) * t;
+
+        private static Color WithAlpha(Color color, float alpha)
         {
-            return TweenRunner.Launch(new ValueTweener<float>(target,
-                () => target.fillAmount, v => target.fillAmount = v, endValue, duration, TweenRunner.LerpFloat));
+            color.a = alpha;
+            return color;
+        }
+
+        // The end angles moved by whole turns to within half a turn of the start.
+        private static Vector3 ShortestEuler(Vector3 start, Vector3 end) =>
+            new Vector3(start.x + DeltaAngle(start.x, end.x), start.y + DeltaAngle(start.y, end.y), start.z + DeltaAngle(start.z, end.z));
+
+        private static float DeltaAngle(float from, float to)
+        {
+            float delta = (to - from) % 360f;
+            return delta > 180f ? delta - 360f : delta < -180f ? delta + 360f : delta;
         }
     }
 }

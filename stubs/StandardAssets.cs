@@ -1,79 +1,33 @@
-// Stand-in for Unity's Standard Assets: CrossPlatformInputManager with its virtual axes
-// (UnityStandardAssets.CrossPlatformInput) and RigidbodyFirstPersonController
-// (UnityStandardAssets.Characters.FirstPerson), which walks by the "Horizontal"/"Vertical" axes,
-// turns by "Mouse X"/"Mouse Y" and keeps to the ground by a ray down.
+// Stand-in for Unity's Standard Assets: CrossPlatformInputManager and RigidbodyFirstPersonController.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityStandardAssets.CrossPlatformInput;
+using static UnityStandardAssets.CrossPlatformInput.CrossPlatformInputManager;
 
 namespace UnityStandardAssets.CrossPlatformInput
 {
-    /// <summary>
-    /// Axes that on-screen controls write by name. An axis with no virtual axis registered under
-    /// its name reads from UnityEngine.Input.
-    /// </summary>
+    // Axes that on-screen controls write by name; other names read Input.GetAxis.
     public static class CrossPlatformInputManager
     {
-        private static readonly Dictionary<string, VirtualAxis> axes = new Dictionary<string, VirtualAxis>();
+        private static readonly Dictionary<string, VirtualAxis> axes = new();
 
-        /// <summary>
-        /// Registers the axis under its name, replacing one registered before under that name.
-        /// </summary>
-        public static void RegisterVirtualAxis(VirtualAxis axis)
-        {
-            axes[axis.name] = axis;
-        }
+        public static void RegisterVirtualAxis(VirtualAxis axis) => axes[axis.name] = axis;
 
-        public static void UnRegisterVirtualAxis(string name)
-        {
-            if (name != null)
-            {
-                axes.Remove(name);
-            }
-        }
-
-        /// <summary>
-        /// The value of the virtual axis registered under the name, else Input.GetAxis(name).
-        /// </summary>
-        public static float GetAxis(string name)
-        {
-            VirtualAxis axis;
-            if (axes.TryGetValue(name, out axis))
-            {
-                return axis.GetValue;
-            }
-            return Input.GetAxis(name);
-        }
+        public static float GetAxis(string name) => axes.TryGetValue(name, out VirtualAxis axis) ? axis.value : Input.GetAxis(name);
 
         public class VirtualAxis
         {
-            private float value;
+            internal readonly string name;
+            internal float value;
 
-            public VirtualAxis(string name)
-            {
-                this.name = name;
-            }
+            public VirtualAxis(string name) => this.name = name;
 
-            public string name { get; private set; }
+            public void Update(float value) => this.value = value;
 
-            public float GetValue
-            {
-                get { return value; }
-            }
-
-            public void Update(float value)
-            {
-                this.value = value;
-            }
-
-            /// <summary>
-            /// Unregisters this axis (unless another one has since been registered under the name).
-            /// </summary>
+            // Unregisters this axis, unless another has since been registered under its name.
             public void Remove()
             {
-                VirtualAxis registered;
-                if (axes.TryGetValue(name, out registered) && registered == this)
+                if (axes.TryGetValue(name, out VirtualAxis registered) && registered == this)
                 {
                     axes.Remove(name);
                 }
@@ -84,42 +38,16 @@ namespace UnityStandardAssets.CrossPlatformInput
 
 namespace UnityStandardAssets.Characters.FirstPerson
 {
-    /// <summary>
-    /// A first-person body of the given height whose position is its centre. Each frame it turns
-    /// (body yaw by "Mouse X", the child camera's pitch by "Mouse Y"), walks along its flat
-    /// forward and right by "Vertical" and "Horizontal", and keeps to the ground: a ray down finds
-    /// the nearest solid (non-trigger) collider below, on any layer but Ignore Raycast; when its
-    /// feet are within groundCheckDistance of it the body stands on it and is Grounded, otherwise
-    /// it falls with gravity. No jump. A Rigidbody on the same object is made kinematic, since
-    /// this moves the body itself.
-    /// </summary>
+    // A body 1.6 high centred on its position; no jump. It moves itself, so its Rigidbody is made kinematic.
     public class RigidbodyFirstPersonController : MonoBehaviour
     {
-        private const int IgnoreRaycastLayer = 2;
-        private const float MaxFallSpeed = 50f;
+        private const float ForwardSpeed = 8f, BackwardSpeed = 4f, StrafeSpeed = 4f, Sensitivity = 2f, MaxPitch = 90f;
+        private const float Half = 0.8f, GroundCheck = 0.1f, Gravity = 9.81f, MaxFallSpeed = 50f;
 
         public Camera cam;
-        public float forwardSpeed = 8f;
-        public float backwardSpeed = 4f;
-        public float strafeSpeed = 4f;
-        /// <summary>Degrees of turn per unit of the "Mouse X" / "Mouse Y" axes.</summary>
-        public float xSensitivity = 2f;
-        public float ySensitivity = 2f;
-        public float minimumPitch = -90f;
-        public float maximumPitch = 90f;
-        public float height = 1.6f;
-        public float groundCheckDistance = 0.1f;
-        public float gravity = 9.81f;
+        [NonSerialized] private float verticalSpeed;
 
-        [NonSerialized]
-        private bool grounded;
-        [NonSerialized]
-        private float verticalSpeed;
-
-        public bool Grounded
-        {
-            get { return grounded; }
-        }
+        [field: NonSerialized] public bool Grounded { get; private set; }
 
         private void Start()
         {
@@ -133,111 +61,64 @@ namespace UnityStandardAssets.Characters.FirstPerson
 
         private void Update()
         {
-            float deltaTime = Time.deltaTime;
-            Look();
-            Walk(deltaTime);
-            KeepToGround(deltaTime);
-        }
-
-        private void Look()
-        {
-            float yaw = CrossPlatformInputManager.GetAxis("Mouse X") * xSensitivity;
-            float pitch = CrossPlatformInputManager.GetAxis("Mouse Y") * ySensitivity;
+            float dt = Time.deltaTime, yaw = GetAxis("Mouse X") * Sensitivity, pitch = GetAxis("Mouse Y") * Sensitivity;
             if (yaw != 0f)
             {
                 transform.rotation = Quaternion.Euler(new Vector3(0f, transform.eulerAngles.y + yaw, 0f));
             }
             if (pitch != 0f && cam != null)
             {
-                float current = cam.transform.localEulerAngles.x;
-                if (current > 180f)
-                {
-                    current -= 360f;
-                }
-                float next = Math.Clamp(current - pitch, minimumPitch, maximumPitch);
-                cam.transform.localRotation = Quaternion.Euler(new Vector3(next, 0f, 0f));
+                float x = cam.transform.localEulerAngles.x;
+                x = Math.Clamp((x > 180f ? x - 360f : x) - pitch, -MaxPitch, MaxPitch);
+                cam.transform.localRotation = Quaternion.Euler(new Vector3(x, 0f, 0f));
             }
-        }
-
-        private void Walk(float deltaTime)
-        {
-            float h = CrossPlatformInputManager.GetAxis("Horizontal");
-            float v = CrossPlatformInputManager.GetAxis("Vertical");
-            if ((h == 0f && v == 0f) || deltaTime == 0f)
+            float h = GetAxis("Horizontal"), v = GetAxis("Vertical");
+            if ((h != 0f || v != 0f) && dt != 0f)
             {
-                return;
-            }
-            float length = MathF.Sqrt(h * h + v * v);
-            if (length > 1f)
-            {
+                // Diagonal input is scaled down to length 1.
+                float length = MathF.Max(MathF.Sqrt(h * h + v * v), 1f);
                 h /= length;
                 v /= length;
+                Vector3 f = Flat(transform.forward) * (v * (v > 0f ? ForwardSpeed : BackwardSpeed) * dt);
+                Vector3 r = Flat(transform.right) * (h * StrafeSpeed * dt), p = transform.position;
+                transform.position = new Vector3(p.x + f.x + r.x, p.y, p.z + f.z + r.z);
             }
-            Vector3 forward = Flat(transform.forward);
-            Vector3 right = Flat(transform.right);
-            float along = v * (v > 0f ? forwardSpeed : backwardSpeed) * deltaTime;
-            float side = h * strafeSpeed * deltaTime;
-            Vector3 position = transform.position;
-            transform.position = new Vector3(
-                position.x + forward.x * along + right.x * side,
-                position.y,
-                position.z + forward.z * along + right.z * side);
+            KeepToGround(dt);
         }
 
-        private void KeepToGround(float deltaTime)
+        private void KeepToGround(float dt)
         {
-            Vector3 position = transform.position;
-            float half = height * 0.5f;
-            float fallSpeed = Math.Max(verticalSpeed - gravity * deltaTime, -MaxFallSpeed);
-            float drop = fallSpeed < 0f ? -fallSpeed * deltaTime : 0f;
-            float reach = groundCheckDistance + drop;
-            float groundY;
-            float feet = position.y - half;
-            if (verticalSpeed <= 0f && FindGround(position, half, reach, out groundY) && feet - groundY <= reach)
+            Vector3 p = transform.position;
+            float fallSpeed = Math.Max(verticalSpeed - Gravity * dt, -MaxFallSpeed);
+            float reach = GroundCheck + (fallSpeed < 0f ? -fallSpeed * dt : 0f);
+            Grounded = FindGround(p, reach, out float groundY) && p.y - Half - groundY <= reach;
+            verticalSpeed = Grounded ? 0f : fallSpeed;
+            // Stands on the ground, but is left alone when already there so a body at rest does not move; else falls.
+            if (Grounded ? Math.Abs(groundY + Half - p.y) > 1e-4f : dt > 0f)
             {
-                float standing = groundY + half;
-                // Left alone when already standing there, so a body at rest does not move.
-                if (Math.Abs(standing - position.y) > 1e-4f)
-                {
-                    transform.position = new Vector3(position.x, standing, position.z);
-                }
-                verticalSpeed = 0f;
-                grounded = true;
-                return;
-            }
-            grounded = false;
-            verticalSpeed = fallSpeed;
-            if (deltaTime > 0f)
-            {
-                transform.position = new Vector3(position.x, position.y + verticalSpeed * deltaTime, position.z);
+                transform.position = new Vector3(p.x, Grounded ? groundY + Half : p.y + verticalSpeed * dt, p.z);
             }
         }
 
-        /// <summary>
-        /// The top of the nearest solid collider below the head, down to reach under the feet.
-        /// Triggers and this body's own colliders are passed through.
-        /// </summary>
-        private bool FindGround(Vector3 position, float half, float reach, out float groundY)
+        // The top of the nearest collider below the head and within reach under the feet, on any layer
+        // but Ignore Raycast (2), passing through triggers and this body's own colliders.
+        private bool FindGround(Vector3 p, float reach, out float groundY)
         {
-            const int layerMask = ~(1 << IgnoreRaycastLayer);
-            const float step = 0.001f;
-            Vector3 origin = new Vector3(position.x, position.y + half, position.z);
-            float remaining = 2f * half + reach;
+            Vector3 origin = new Vector3(p.x, p.y + Half, p.z);
+            float remaining = 2f * Half + reach;
             for (int i = 0; i < 16 && remaining > 0f; i++)
             {
-                RaycastHit hit;
-                if (!Physics.Raycast(origin, Vector3.down, out hit, remaining, layerMask))
+                if (!Physics.Raycast(origin, Vector3.down, out RaycastHit hit, remaining, ~(1 << 2)))
                 {
                     break;
                 }
-                Collider hitCollider = hit.collider;
-                if (!hitCollider.isTrigger && !IsOwn(hitCollider))
+                if (!hit.collider.isTrigger && !IsOwn(hit.collider.transform))
                 {
                     groundY = hit.point.y;
                     return true;
                 }
                 // Go on from just inside the collider passed through, which the ray then ignores.
-                float below = hit.point.y - step;
+                float below = hit.point.y - 0.001f;
                 remaining -= origin.y - below;
                 origin = new Vector3(origin.x, below, origin.z);
             }
@@ -245,26 +126,12 @@ namespace UnityStandardAssets.Characters.FirstPerson
             return false;
         }
 
-        private bool IsOwn(Collider other)
-        {
-            for (Transform t = other.transform; t != null; t = t.parent)
-            {
-                if (t == transform)
-                {
-                    return true;
-                }
-            }
-            return false;
-        }
+        private bool IsOwn(Transform t) => t != null && (t == transform || IsOwn(t.parent));
 
-        private static Vector3 Flat(Vector3 direction)
+        private static Vector3 Flat(Vector3 d)
         {
-            float length = MathF.Sqrt(direction.x * direction.x + direction.z * direction.z);
-            if (length < 1e-6f)
-            {
-                return new Vector3(0f, 0f, 0f);
-            }
-            return new Vector3(direction.x / length, 0f, direction.z / length);
+            float length = MathF.Sqrt(d.x * d.x + d.z * d.z);
+            return length < 1e-6f ? Vector3.zero : new Vector3(d.x / length, 0f, d.z / length);
         }
     }
 }
