@@ -4,6 +4,7 @@
 // method it calls; the buttons that come and go carry a label (action_label, fishing_label, ...).
 // World: flat ground on layer "ground" with a pit under the Water pool (PoolMin..PoolMax), Player,
 // LootChest, SavePoint (ID 83), resources spread by SpawnResources, two spawn zones with bots.
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
@@ -627,9 +628,9 @@ public static class Scenes
         ItemInventar item = row.AddComponent<ItemInventar>();
         item.ItemImage = Img("icon", row, "item_icon", -30);
         item.CountText = Txt("count", row, "", 30, -30);
-        // A persistent call, as the inspector sets it: Instantiate points it at the clone.
+        // A call to the row's own method, as the inspector sets it: Instantiate points it at the clone.
         if (buttonMethod != null)
-            Panel(buttonMethod, row, "row_button").AddComponent<Button>().onClick.AddPersistentListener(item, buttonMethod);
+            Panel(buttonMethod, row, "row_button").AddComponent<Button>().onClick.AddListener((UnityAction)Delegate.CreateDelegate(typeof(UnityAction), item, buttonMethod));
         return row;
     }
 
@@ -640,7 +641,7 @@ public static class Scenes
         GameObject b = Ui("b_click", row);
         item.backImage = b.AddComponent<Image>();
         item.backImage.sprite = new Sprite("row");
-        b.AddComponent<Button>().onClick.AddPersistentListener(item, "b_click");
+        b.AddComponent<Button>().onClick.AddListener(item.b_click);
         item.icon = Img("icon", row, "item_icon", -60);
         item.name = Txt("name", row, "", 40);
         return row;

@@ -9,34 +9,21 @@ namespace UnityEngine.Events
 
     public delegate void UnityAction<T0>(T0 arg0);
 
-    // Both lists are serialized, so Instantiate copies them and points a call whose target lies in
-    // the cloned hierarchy at the clone. Persistent calls run first and stay on RemoveAllListeners.
+    // The listeners are serialized, so Instantiate copies them and points a call whose target lies
+    // in the cloned hierarchy at the clone.
     [Serializable]
     public class UnityEvent
     {
-        [SerializeField] private List<UnityAction> persistent = new();
         [SerializeField] private List<UnityAction> listeners = new();
 
         public void AddListener(UnityAction call) => listeners.Add(call ?? throw new ArgumentNullException(nameof(call)));
 
         public void RemoveAllListeners() => listeners.Clear();
 
-        // Not Unity's runtime API (its inspector does this): a call to target's method without parameters.
-        public void AddPersistentListener(Object target, string methodName)
-        {
-            ArgumentNullException.ThrowIfNull(target);
-            persistent.Add((UnityAction)Delegate.CreateDelegate(typeof(UnityAction), target, methodName, false, false)
-                ?? throw new ArgumentException("No method " + methodName + " on " + target.GetType().Name + " fits this event"));
-        }
-
         public void Invoke()
         {
             // A snapshot: listeners added or removed while invoking count from the next Invoke.
-            UnityAction[] calls = persistent.ToArray(), added = listeners.ToArray();
-            foreach (UnityAction call in calls)
-                if ((Object)call.Target != null) // a destroyed target is skipped, as in Unity
-                    call();
-            foreach (UnityAction call in added)
+            foreach (UnityAction call in listeners.ToArray())
                 call();
         }
     }
