@@ -157,7 +157,6 @@ public class Host : IDisposable
             if (!data.dragging)
             {
                 data.dragging = true;
-                data.pointerDrag = go;
                 Send(go, data, ExecuteEvents.beginDragHandler, null);
             }
             Vector2 to = data.pressPosition + new Vector2(x, y);
@@ -177,7 +176,7 @@ public class Host : IDisposable
     static PointerEventData NewPointer(GameObject go)
     {
         Vector2 at = new(go.transform.position.x, go.transform.position.y);
-        return new() { button = PointerEventData.InputButton.Left, position = at, pressPosition = at, pointerPress = go, pointerEnter = go, clickCount = 1 };
+        return new() { position = at, pressPosition = at };
     }
 
     void Send<T>(GameObject go, PointerEventData data, ExecuteEvents.EventFunction<T> f, string what) where T : IEventSystemHandler

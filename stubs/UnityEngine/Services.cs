@@ -15,36 +15,23 @@ namespace UnityEngine
 
         public float length { get; private set; }
 
-        // Only the header counts: the length of a RIFF/WAVE file, null if it is not one.
+        // The length from the header of a RIFF/WAVE file: its data bytes over its bytes a second.
         internal static AudioClip FromWav(string name, byte[] b)
         {
             if (b.Length < 12 || Ascii(b, 0) != "RIFF" || Ascii(b, 8) != "WAVE")
                 return null;
-            int channels = 0, frequency = 0, byteRate = 0, blockAlign = 0, bits = 0;
-            long dataSize = -1;
-            for (long pos = 12; pos + 8 <= b.Length;)
+            int byteRate = 0, dataSize = -1;
+            for (int pos = 12; pos + 8 <= b.Length;)
             {
-                int body = (int)pos + 8;
-                long size = BitConverter.ToUInt32(b, body - 4);
-                string id = Ascii(b, body - 8);
-                if (id == "fmt " && body + 16 <= b.Length)
-                {
-                    channels = BitConverter.ToUInt16(b, body + 2);
-                    frequency = (int)BitConverter.ToUInt32(b, body + 4);
-                    byteRate = (int)BitConverter.ToUInt32(b, body + 8);
-                    blockAlign = BitConverter.ToUInt16(b, body + 12);
-                    bits = BitConverter.ToUInt16(b, body + 14);
-                }
+                int size = BitConverter.ToInt32(b, pos + 4);
+                string id = Ascii(b, pos);
+                if (id == "fmt ")
+                    byteRate = BitConverter.ToInt32(b, pos + 16);
                 else if (id == "data")
-                    dataSize = Math.Min(size, b.Length - body); // a truncated file counts the bytes it has
-                pos = body + size + (size & 1); // chunks are padded to an even size
+                    dataSize = size;
+                pos += 8 + size + (size & 1); // chunks are padded to an even size
             }
-            if (channels <= 0 || frequency <= 0 || dataSize < 0)
-                return null;
-            if (blockAlign <= 0)
-                blockAlign = channels * ((bits + 7) / 8);
-            long samples = bits > 0 && blockAlign > 0 ? dataSize / blockAlign : byteRate > 0 ? dataSize * frequency / byteRate : -1;
-            return samples < 0 ? null : new AudioClip { name = name, length = (float)Math.Min(samples, int.MaxValue) / frequency };
+            return byteRate <= 0 || dataSize < 0 ? null : new AudioClip { name = name, length = (float)dataSize / byteRate };
         }
 
         private static string Ascii(byte[] b, int offset) => Encoding.ASCII.GetString(b, offset, 4);
@@ -102,46 +89,20 @@ namespace UnityEngine
         }
     }
 
-    // AudioClips from Resources/<path>.wav beside the program, any letter case, each loaded once.
+    // AudioClips from Resources/<path>.wav beside the program, each loaded once.
     public static class Resources
     {
         private static readonly Dictionary<string, AudioClip> cache = new();
 
         public static T Load<T>(string path) where T : Object
         {
-            ArgumentNullException.ThrowIfNull(path);
-            if (!typeof(T).IsAssignableFrom(typeof(AudioClip)))
-                return null;
-            path = path.Replace('\\', '/').Trim('/');
-            string key = path.ToLowerInvariant();
-            if (cache.TryGetValue(key, out AudioClip cached) && cached != null)
-                return cached as T;
-            string file = FindFile(("Resources/" + path + ".wav").Split('/'));
-            if (file == null)
-                return null;
-            AudioClip clip = AudioClip.FromWav(Path.GetFileNameWithoutExtension(file), File.ReadAllBytes(file));
-            if (clip == null)
-                Debug.LogWarning("Resources: " + file + " is not a WAV file");
-            else
-                cache[key] = clip;
-            return clip as T;
-        }
-
-        // The exact name first, else any letter case.
-        private static string FindFile(string[] parts)
-        {
-            string current = AppContext.BaseDirectory;
-            for (int i = 0; i < parts.Length && current != null; i++)
+            if (!cache.TryGetValue(path, out AudioClip clip))
             {
-                string part = parts[i], exact = Path.Combine(current, part);
-                bool last = i == parts.Length - 1;
-                if (part.Length == 0 || part == "." || part == "..")
-                    return null;
-                current = (last ? File.Exists(exact) : Directory.Exists(exact)) ? exact
-                    : (last ? Directory.EnumerateFiles(current) : Directory.EnumerateDirectories(current))
-                        .FirstOrDefault(e => string.Equals(Path.GetFileName(e), part, StringComparison.OrdinalIgnoreCase));
+                string file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ".wav");
+                clip = File.Exists(file) ? AudioClip.FromWav(Path.GetFileNameWithoutExtension(file), File.ReadAllBytes(file)) : null;
+                cache[path] = clip;
             }
-            return current;
+            return clip as T;
         }
     }
 
@@ -175,20 +136,13 @@ namespace UnityEngine
                 string[] p = line.Split(' ');
                 if (p.Length != 3)
                     continue;
-                try
-                {
-                    string key = Text(p[1]);
-                    if (p[0] == "i")
-                        result[key] = int.Parse(p[2], InvariantCulture);
-                    else if (p[0] == "f")
-                        result[key] = float.Parse(p[2], System.Globalization.NumberStyles.Float, InvariantCulture);
-                    else if (p[0] == "s")
-                        result[key] = Text(p[2]);
-                }
-                catch (Exception e) when (e is FormatException || e is OverflowException)
-                {
-                    // A damaged line is skipped; the rest of the file still loads.
-                }
+                string key = Text(p[1]);
+                if (p[0] == "i")
+                    result[key] = int.Parse(p[2], InvariantCulture);
+                else if (p[0] == "f")
+                    result[key] = float.Parse(p[2], InvariantCulture);
+                else
+                    result[key] = Text(p[2]);
             }
             return result;
         }
@@ -219,9 +173,7 @@ namespace UnityEngine
                     .Append('\n');
             }
             Directory.CreateDirectory(Path.GetDirectoryName(loadedPath));
-            // Written beside the file and moved over it, so a crash never leaves half a file.
-            File.WriteAllText(loadedPath + ".tmp", sb.ToString(), new UTF8Encoding(false));
-            File.Move(loadedPath + ".tmp", loadedPath, true);
+            File.WriteAllText(loadedPath, sb.ToString());
         }
     }
 
@@ -280,13 +232,6 @@ namespace UnityEngine
         private static readonly HashSet<KeyCode> held = new(), down = new(), up = new();
         private static readonly Dictionary<string, float> axes = new();
 
-        // Unity's default axes; others throw until the host sets them.
-        private static readonly HashSet<string> knownAxes = new()
-        {
-            "Horizontal", "Vertical", "Fire1", "Fire2", "Fire3", "Jump", "Mouse X", "Mouse Y",
-            "Mouse ScrollWheel", "Submit", "Cancel"
-        };
-
         public static bool GetKey(KeyCode key) => held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
         public static bool GetKeyUp(KeyCode key) => up.Contains(key);
@@ -299,11 +244,7 @@ namespace UnityEngine
                 : axisName == "Jump" ? Keys(KeyCode.Space, KeyCode.Space) : 0f;
             if (keys != 0f)
                 return keys;
-            if (axes.TryGetValue(axisName, out float value))
-                return value;
-            if (!knownAxes.Contains(axisName))
-                throw new ArgumentException("Input Axis " + axisName + " is not setup.");
-            return 0f;
+            return axes.TryGetValue(axisName, out float value) ? value : 0f;
         }
 
         private static float Keys(KeyCode a, KeyCode b) => held.Contains(a) || held.Contains(b) ? 1f : 0f;
