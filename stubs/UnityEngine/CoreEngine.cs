@@ -45,7 +45,7 @@ namespace UnityEngine
             Time.Advance(seconds);
             if (pendingScene != null)
                 LoadPendingScene();
-            Behaviour[] behaviours = LiveBehaviours();
+            List<Behaviour> behaviours = GameObject.AllComponents<Behaviour>();
             foreach (Behaviour b in behaviours)
             {
                 if (!b.started && b.awoken && b.enabled && !b.IsDestroyed && b.gameObject.activeInHierarchy)
@@ -81,20 +81,6 @@ namespace UnityEngine
         public static void Quit()
         {
             PlayerPrefs.Save();
-        }
-
-        static Behaviour[] LiveBehaviours()
-        {
-            List<Behaviour> list = new List<Behaviour>();
-            foreach (GameObject go in GameObject.All)
-            {
-                foreach (Component c in go.components)
-                {
-                    if (c is Behaviour b)
-                        list.Add(b);
-                }
-            }
-            return list.ToArray();
         }
 
         static void LoadPendingScene()

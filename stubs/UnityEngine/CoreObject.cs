@@ -78,7 +78,17 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         bool active = true;
 
-        internal static IEnumerable<GameObject> All => all.ToArray();
+        // Every component of type T on a live object, active or not, in the order the objects
+        // were made: the engine and the physics and renderer stand-ins look here.
+        internal static List<T> AllComponents<T>()
+        {
+            List<T> list = new List<T>();
+            foreach (GameObject go in all)
+                foreach (Component c in go.components)
+                    if (c is T t)
+                        list.Add(t);
+            return list;
+        }
 
         public GameObject() : this("New Game Object")
         {

@@ -50,7 +50,7 @@ namespace UnityEngine
             }
             bool found = false;
             float nearest = float.PositiveInfinity;
-            foreach (Collider collider in Collider.Live())
+            foreach (Collider collider in GameObject.AllComponents<Collider>())
             {
                 if (!collider.enabled || !collider.gameObject.activeInHierarchy || (layerMask & (1 << collider.gameObject.layer)) == 0)
                 {
@@ -71,11 +71,11 @@ namespace UnityEngine
         // overlaps (OnTriggerStay every step, OnTriggerExit once when one ends or a side is gone).
         internal static void Simulate(float dt)
         {
-            foreach (Rigidbody body in Rigidbody.Live())
+            foreach (Rigidbody body in GameObject.AllComponents<Rigidbody>())
             {
                 body.Step(dt, s_Gravity);
             }
-            List<Collider> colliders = Collider.Live().FindAll(c => c.enabled && c.gameObject.activeInHierarchy);
+            List<Collider> colliders = GameObject.AllComponents<Collider>().FindAll(c => c.enabled && c.gameObject.activeInHierarchy);
             List<Rigidbody> bodies = colliders.ConvertAll(c => c.attachedRigidbody);
             List<Bounds> boxes = colliders.ConvertAll(c => c.bounds);
             var overlaps = new List<(Collider A, Collider B, long Key)>();
@@ -133,16 +133,9 @@ namespace UnityEngine
 
     public class Collider : Component
     {
-        static readonly List<Collider> s_All = new List<Collider>();
         static int s_NextSerial;
 
-        internal readonly int Serial;
-
-        public Collider()
-        {
-            Serial = ++s_NextSerial;
-            s_All.Add(this);
-        }
+        internal readonly int Serial = ++s_NextSerial;
 
         public bool enabled { get; set; } = true;
         public bool isTrigger { get; set; }
@@ -155,13 +148,6 @@ namespace UnityEngine
 
         // A collider with no shape of its own is a point at its transform's position.
         internal virtual Bounds ComputeBounds() => new Bounds(transform.position, Vector3.zero);
-
-        // The live colliders attached to an object, in the order they were made.
-        internal static List<Collider> Live()
-        {
-            s_All.RemoveAll(c => c.IsDestroyed);
-            return s_All.FindAll(c => !ReferenceEquals(c.gameObject, null));
-        }
     }
 
     public class BoxCollider : Collider
@@ -190,13 +176,6 @@ namespace UnityEngine
 
     public class Rigidbody : Component
     {
-        static readonly List<Rigidbody> s_All = new List<Rigidbody>();
-
-        public Rigidbody()
-        {
-            s_All.Add(this);
-        }
-
         [field: NonSerialized] public Vector3 velocity { get; set; }
         public bool useGravity { get; set; } = true;
         public bool isKinematic { get; set; }
@@ -217,12 +196,6 @@ namespace UnityEngine
             {
                 transform.position = transform.position + v * dt;
             }
-        }
-
-        internal static List<Rigidbody> Live()
-        {
-            s_All.RemoveAll(r => r.IsDestroyed);
-            return s_All.FindAll(r => !ReferenceEquals(r.gameObject, null));
         }
     }
 }

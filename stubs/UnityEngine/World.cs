@@ -77,15 +77,8 @@ namespace UnityEngine
     // A renderer occupies a unit box scaled by its transform (axis-aligned, rotation not applied).
     public class Renderer : Component
     {
-        static readonly List<Renderer> s_All = new List<Renderer>();
-
         Material m_Material;
         [NonSerialized] bool m_OwnsMaterial, m_IsVisible;
-
-        public Renderer()
-        {
-            s_All.Add(this);
-        }
 
         public bool enabled { get; set; } = true;
 
@@ -120,15 +113,10 @@ namespace UnityEngine
         // plane. OnBecameInvisible goes to its object when it stops being visible.
         internal static void CheckVisibility()
         {
-            s_All.RemoveAll(r => r.IsDestroyed);
-            List<Camera> cameras = Camera.Live().FindAll(c => c.isActiveAndEnabled);
+            List<Camera> cameras = GameObject.AllComponents<Camera>().FindAll(c => c.isActiveAndEnabled);
             List<Renderer> hidden = new List<Renderer>();
-            foreach (Renderer renderer in s_All)
+            foreach (Renderer renderer in GameObject.AllComponents<Renderer>())
             {
-                if (ReferenceEquals(renderer.gameObject, null))
-                {
-                    continue;
-                }
                 bool visible = renderer.enabled && renderer.gameObject.activeInHierarchy && cameras.Exists(c => c.Sees(renderer.bounds));
                 if (renderer.m_IsVisible && !visible)
                 {
@@ -162,13 +150,6 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        static readonly List<Camera> s_All = new List<Camera>();
-
-        public Camera()
-        {
-            s_All.Add(this);
-        }
-
         // A landscape phone screen, 1920 x 1080.
         public int pixelHeight => 1080;
 
@@ -190,12 +171,6 @@ namespace UnityEngine
             double halfCorner = Math.Atan(Math.Sqrt(tanV * tanV + tanH * tanH)) * Mathf.Rad2Deg;
             double margin = Math.Asin(Math.Min(1.0, radius / distance)) * Mathf.Rad2Deg;
             return Vector3.Angle(forward, toCenter) <= halfCorner + margin;
-        }
-
-        internal static List<Camera> Live()
-        {
-            s_All.RemoveAll(c => c.IsDestroyed);
-            return s_All.FindAll(c => !ReferenceEquals(c.gameObject, null));
         }
     }
 
