@@ -11,8 +11,6 @@ public class GameJobsTests
     // Items held, as a pickup or loot would leave them (no message).
     static void Give(int id, int count) => Main.inventar.inventarDictionary.Add(id, count);
 
-    static int Count(int id) => Main.inventar.inventarDictionary.ContainsKey(id) ? Main.inventar.inventarDictionary[id] : 0;
-
     static GameObject First(string name) => Host.ActiveObjects().First(g => g.name.StartsWith(name) && !(g.transform is RectTransform));
 
     // Stands 3 m south of the first object whose name starts with name, looks at it, and lets the aim select it.
@@ -20,13 +18,6 @@ public class GameJobsTests
     {
         Main.player.transform.position = First(name).transform.position + new Vector3(0f, 0.8f, -3f);
         return Play.Do("look " + name, "wait 0.2");
-    }
-
-    // Inventory -> the item's row -> its action (Eat, Equip or Build).
-    static string UseItem(int id)
-    {
-        int row = Main.inventar.inventarDictionary.Keys.ToList().IndexOf(id) + 1;
-        return Play.Do("tap b_inventarOpen", "tap b_selected " + row, "tap b_action_select_item");
     }
 
     static GameObject Wall(Vector3 at) => Main.builder.CreatBuildObject(Main.sceneObjectCollection.SoList[Id.WoodenWall].gameObject, at, Vector3.zero, "Wooden wall");
@@ -110,7 +101,7 @@ public class GameJobsTests
     {
         Play.Start();
         Give(Id.Axe, 1);
-        UseItem(Id.Axe);
+        Play.UseItem(Id.Axe);
         Play.Do("tap b_inventarClose");
         Near("Tree");
         Attackable tree = Main.SelectedSceenObject.GetComponent<Attackable>();
@@ -119,7 +110,7 @@ public class GameJobsTests
         o += Play.Do("wait 1", "up b_attack");
         Assert.Contains("sound: WoodChop", o);
         Assert.Contains("message_text: Add 3 Wood", o);
-        Assert.Equal(3, Count(Id.Wood));
+        Assert.Equal(3, Play.Count(Id.Wood));
         Assert.True(tree == null);
     }
 
@@ -132,7 +123,7 @@ public class GameJobsTests
         string o = Play.Do("tap b_ActionLoot");
         Assert.Contains("sound: pickup", o);
         Assert.Contains("message_text: Add 2 Wood", o);
-        Assert.Equal(2, Count(Id.Wood));
+        Assert.Equal(2, Play.Count(Id.Wood));
         Assert.True(branch == null);
     }
 
@@ -148,7 +139,7 @@ public class GameJobsTests
         Assert.Contains("inventar_loot_list/Stone: 1", o);
         o = Play.Do("tap b_take 2", "wait 0.1");
         Assert.Contains("inventar_loot_list/Stone: 3", o);
-        Assert.Equal(3, Count(Id.Stone));
+        Assert.Equal(3, Play.Count(Id.Stone));
         Assert.Equal(4, Host.FindAll("b_take").Count);
         Assert.DoesNotContain(Scenes.Find("LootChest").GetComponent<DropInfo>().dropList, d => d.so.ID == Id.Stone);
     }
@@ -170,7 +161,7 @@ public class GameJobsTests
         Play.Start();
         Give(Id.Bow, 1);
         Give(Id.Wood, 3);
-        UseItem(Id.Bow);
+        Play.UseItem(Id.Bow);
         Play.Do("tap b_inventarClose");
         Wall(new Vector3(10f, 0f, 10f));
         Main.player.transform.position = new Vector3(5f, 0.8f, 5f);
@@ -181,7 +172,7 @@ public class GameJobsTests
         string o = Play.Start(fresh: false);
         Assert.Contains("hp_text: 80/100", o);
         Assert.Contains("food_text: 70/100", o);
-        Assert.Equal(3, Count(Id.Wood));
+        Assert.Equal(3, Play.Count(Id.Wood));
         Assert.Equal(Id.Bow, Main.ui.weaponItem.id);
         Assert.NotNull(Main.weaponGO);
         Assert.Equal(new Vector3(10f, 0f, 10f), Main.buildTrans.GetChild(0).position);
@@ -190,7 +181,7 @@ public class GameJobsTests
         Main.inventar.RemoveItem(Id.Wood, 3);
         Main.hp.Value = 50f;
         Assert.Contains("Load", Play.Do("key L"));
-        Assert.Equal(3, Count(Id.Wood));
+        Assert.Equal(3, Play.Count(Id.Wood));
         Assert.Equal(80f, Main.hp.Value);
         Assert.Equal(1, Main.buildTrans.childCount);
     }
@@ -228,7 +219,7 @@ public class GameJobsTests
         Give(Id.Berries, 2);
         Main.hp.Value = 95f;
         Main.food.Value = 50f;
-        string o = UseItem(Id.Berries);
+        string o = Play.UseItem(Id.Berries);
         Assert.Contains("hp_text: 100/100", o);
         Assert.Contains("food_text: 70/100", o);
         Assert.Contains("inventar_list/Berries: 1", o);
@@ -240,12 +231,12 @@ public class GameJobsTests
     {
         Play.Start();
         Give(Id.Axe, 1);
-        UseItem(Id.Axe);
+        Play.UseItem(Id.Axe);
         GameObject axe = Main.weaponGO;
         Assert.Same(Main.player.Hand.transform, axe.transform.parent);
         Assert.Equal("attack_axe", Main.ui.b_attackImage.sprite.name);
         Assert.Equal("axe", Main.ui.weaponItem.ItemImage.sprite.name);
-        Assert.Equal(0, Count(Id.Axe));
+        Assert.Equal(0, Play.Count(Id.Axe));
         Assert.Empty(Host.FindAll("b_selected"));
         string o = Play.Do("tap b_weapon_item_click");
         Assert.Contains("inventar_list/Axe: 1", o);
@@ -269,8 +260,8 @@ public class GameJobsTests
         Assert.Contains("tab1_list/Bow: Bow\n", o);
         Assert.Contains("craft_name: Bow", Play.Do("tap b_click 1"));
         o = Play.Do("tap b_craftButton", "wait 4.2");
-        Assert.Equal(1, Count(Id.Bow));
-        Assert.Equal(0, Count(Id.Wood));
+        Assert.Equal(1, Play.Count(Id.Bow));
+        Assert.Equal(0, Play.Count(Id.Wood));
         Assert.Contains("xp_text: 10/100", o);
         Assert.Contains("message_text: Add 10 exp", o);
         Assert.Contains("tab1_list/Bow: Bow [red]", o);

@@ -35,4 +35,14 @@ public static class Play
     }
 
     public static MainController Main => MainController.Instance;
+
+    public static int Count(int id) => Main.inventar.inventarDictionary.ContainsKey(id) ? Main.inventar.inventarDictionary[id] : 0;
+
+    // Inventory -> the item's row -> its action (Eat, Equip or Build).
+    public static string UseItem(int id)
+    {
+        string shown = Do("tap b_inventarOpen");
+        int row = Main.ui.ItemInventarList.FindIndex(r => r.id == id) + 1;
+        return shown + Do("tap b_selected " + row, "tap b_action_select_item");
+    }
 }

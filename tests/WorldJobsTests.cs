@@ -21,15 +21,11 @@ public class WorldJobsTests
         M.CameraFPS.transform.localRotation = Quaternion.Euler(pitch, 0f, 0f);
     }
 
-    static int Count(int id) => M.inventar.inventarDictionary.ContainsKey(id) ? M.inventar.inventarDictionary[id] : 0;
-
-    // Gives one item (no message) and taps it in the inventory and its action (Eat, Equip or Build).
+    // Gives one item (no message), then uses it from the inventory.
     static string Use(int id)
     {
         M.inventar.AddDropItem(M.sceneObjectCollection.SoList[id]);
-        string shown = Play.Do("tap b_inventarOpen");
-        int row = M.ui.ItemInventarList.FindIndex(r => r.id == id) + 1;
-        return shown + Play.Do("tap b_selected " + row, "tap b_action_select_item");
+        return Play.UseItem(id);
     }
 
     static SpawnZone Zone(string name) => Scenes.Find(name).GetComponent<SpawnZone>();
@@ -57,7 +53,7 @@ public class WorldJobsTests
         Assert.False(preview.GetComponent<Collider>().isTrigger);
         Assert.Null(preview.GetComponent<Rigidbody>());
         Assert.False(M.isBuild.Value);
-        Assert.Equal(1, Count(Id.WoodenWall));
+        Assert.Equal(1, Play.Count(Id.WoodenWall));
         Assert.False(b.SelectObj.activeSelf);
 
         Use(Id.WoodenWall);
@@ -66,7 +62,7 @@ public class WorldJobsTests
         Play.Do("tap b_cancel_build");
         Assert.True(second == null);
         Assert.False(M.isBuild.Value);
-        Assert.Equal(2, Count(Id.WoodenWall));
+        Assert.Equal(2, Play.Count(Id.WoodenWall));
         Assert.True(preview != null);
     }
 
@@ -95,7 +91,7 @@ public class WorldJobsTests
         Play.Do("tap b_build");
         Assert.Equal(0, b.obj.layer);
         Assert.True(M.isBuild.Value);
-        Assert.Equal(1, Count(Id.WoodenWall));
+        Assert.Equal(1, Play.Count(Id.WoodenWall));
     }
 
     [Fact]
@@ -116,7 +112,7 @@ public class WorldJobsTests
         Play.Do("down b_attack", "up b_attack", "wait 0.1");
         Assert.Null(arrow.transform.parent);
         Assert.True(arrow.isFly);
-        Assert.Equal(2, Count(Id.Arrow));
+        Assert.Equal(2, Play.Count(Id.Arrow));
         Vector3 at = arrow.transform.position;
         Assert.True(at.z - from.z > 3f);
         Assert.True(at.y < from.y && arrow.rigibody.velocity.y < -1f);
@@ -171,9 +167,9 @@ public class WorldJobsTests
         Fishing fishing = M.weaponGO.GetComponent<Fishing>();
         Play.Do("tap b_fishing", "wait 0.5");
         Assert.InRange(fishing.FishingProgress.Value, 1f, 80f);
-        Assert.Equal(0, Count(Id.RawFish));
+        Assert.Equal(0, Play.Count(Id.RawFish));
         string shown = Play.Do("wait 2");
-        Assert.Equal(1, Count(Id.RawFish));
+        Assert.Equal(1, Play.Count(Id.RawFish));
         Assert.Equal(100f, fishing.FishingProgress.Value);
         Assert.Contains("message_text: Add 1 Raw fish", shown);
     }
