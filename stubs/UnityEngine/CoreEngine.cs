@@ -19,8 +19,6 @@ namespace UnityEngine
 
         public static int Frame { get; private set; }
 
-        public static int ErrorCount { get; internal set; }
-
         public static void RegisterScene(string name, Action build)
         {
             scenes[name] = build;
@@ -31,12 +29,6 @@ namespace UnityEngine
             pendingScene = name;
             pendingOperation = new AsyncOperation();
             return pendingOperation;
-        }
-
-        public static void Run(float seconds, float frame = 0.02f)
-        {
-            for (float t = 0f; t < seconds - 0.0001f; t += frame)
-                Step(Math.Min(frame, seconds - t));
         }
 
         public static void Step(float seconds)
@@ -135,13 +127,10 @@ namespace UnityEngine
 
         public static float unscaledTime { get; private set; }
 
-        public static int frameCount { get; private set; }
-
         public static float timeScale { get => scale; set => scale = Math.Max(0f, value); }
 
         internal static void Advance(float seconds)
         {
-            frameCount++;
             unscaledDeltaTime = seconds;
             deltaTime = seconds * scale;
             unscaledTime += seconds;
@@ -264,13 +253,11 @@ namespace UnityEngine
 
         public static void LogError(object message)
         {
-            Engine.ErrorCount++;
             Console.Error.WriteLine("Error: " + message);
         }
 
         public static void LogException(Exception exception)
         {
-            Engine.ErrorCount++;
             Console.Error.WriteLine("Exception: " + exception);
         }
 

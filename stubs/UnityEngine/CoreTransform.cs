@@ -25,7 +25,7 @@ namespace UnityEngine
 
         public Quaternion rotation { get => parentValue == null ? localRotationValue : parentValue.rotation * localRotationValue; set => localRotationValue = parentValue == null ? value : Quaternion.Inverse(parentValue.rotation) * value; }
 
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
+        public Vector3 eulerAngles => rotation.eulerAngles;
 
         public Vector3 lossyScale => parentValue == null ? localScaleValue : Vector3.Scale(parentValue.lossyScale, localScaleValue);
 
@@ -38,16 +38,6 @@ namespace UnityEngine
         public int childCount => children.Count;
 
         public Transform GetChild(int index) => children[index];
-
-        public Transform Find(string childName)
-        {
-            foreach (Transform child in children)
-            {
-                if (child.name == childName)
-                    return child;
-            }
-            return null;
-        }
 
         public IEnumerator GetEnumerator() => ChildrenSnapshot().GetEnumerator();
 
