@@ -34,6 +34,7 @@ public class Builder : MonoBehaviour
     private CompositeDisposable disposables = new CompositeDisposable();
     public void startBuild()
     {
+        isCanBuild = true;
         obj = CreatBuildObject(main.ui.soItemSelectForAction.gameObject, Vector3.zero, main.player.transform.forward * 5f, main.ui.soItemSelectForAction.name);
         Rigidbody rb = obj.AddComponent<Rigidbody>();
         rb.useGravity = false;

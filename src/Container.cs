@@ -30,6 +30,7 @@ public class Container : OwerlayWindow
 		}
 		this.data = data;
 		data.OnValueChanged += Draw;
+		Draw(data);
 	}
 	
 	protected virtual void Draw (ContainerData sender)

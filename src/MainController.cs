@@ -331,7 +331,7 @@ public class MainController : MonoBehaviour {
         }
         foreach (var obj in database.worldObjectList)
         {
-            builder.CreatBuildObject(sceneObjectCollection.SoList[obj.id].gameObject, obj.position, obj.rotation, sceneObjectCollection.SoList[obj.id].name);
+            builder.CreatBuildObject(sceneObjectCollection.SoList[obj.id].gameObject, obj.position, obj.rotation, sceneObjectCollection.SoList[obj.id].name).GetComponent<Attackable>().HP.Value = obj.hp;
         }
         if (database.position != null){
             player.transform.position = database.position;

@@ -322,7 +322,7 @@ public class UIController : MonoBehaviour {
 		// up on a call where count is zero or less.
 		int count = main.inventar.inventarDictionary.Count - ItemInventarIdList.Count;
 		List<int> intList = new List<int>(main.inventar.inventarDictionary.Keys.Except(ItemInventarIdList));
-		for(int i = 0; i< count; i++)
+		for(int i = 0; i< intList.Count; i++)
 		{
 			GameObject ob = GameObject.Instantiate(ItemPrefab) as GameObject;
 			ob.transform.parent = InventarRectPath;
@@ -375,7 +375,7 @@ public class UIController : MonoBehaviour {
 	{
 		int count = main.inventar.inventarDictionary.Count - ItemInventarIdLootList.Count;
 		List<int> intList = new List<int>(main.inventar.inventarDictionary.Keys.Except(ItemInventarIdLootList));
-		for(int i = 0; i< count; i++)
+		for(int i = 0; i< intList.Count; i++)
 		{
 			GameObject ob = GameObject.Instantiate(ItemInventarLootPrefab) as GameObject;
 			ob.transform.parent = InventarLootRectPath;

@@ -132,5 +132,12 @@ public class EnemyContainerTests
         Play.Do("tap action_button1");
         Assert.Equal(2, data[wood]);
         Assert.Equal("2", b[0].count_label.text);
+        // Attached to a chest that already holds items: the window shows the chest.
+        var chest = new ContainerData(4);
+        chest.Add(Scenes.ItemId.Arrow, 5);
+        chest.Add(Scenes.ItemId.RawFish, 2);
+        pc.Attach(chest);
+        Assert.Equal(new[] { Scenes.ItemId.Arrow, Scenes.ItemId.RawFish, 0, 0 }, System.Array.ConvertAll(b, x => x.id));
+        Assert.Equal("5", b[0].count_label.text);
     }
 }

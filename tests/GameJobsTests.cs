@@ -142,6 +142,13 @@ public class GameJobsTests
         Assert.Equal(3, Play.Count(Id.Stone));
         Assert.Equal(4, Host.FindAll("b_take").Count);
         Assert.DoesNotContain(Scenes.Find("LootChest").GetComponent<DropInfo>().dropList, d => d.so.ID == Id.Stone);
+        Play.Do("tap b_lootClose");
+        Main.inventar.RemoveItem(Id.Stone, 3);
+        Give(Id.Axe, 1);
+        Give(Id.Berries, 2);
+        o = Play.Do("tap b_ActionLoot");
+        Assert.Contains("inventar_loot_list/Axe: 1", o);
+        Assert.Contains("inventar_loot_list/Berries: 2", o);
     }
 
     [Fact]
@@ -163,7 +170,7 @@ public class GameJobsTests
         Give(Id.Wood, 3);
         Play.UseItem(Id.Bow);
         Play.Do("tap b_inventarClose");
-        Wall(new Vector3(10f, 0f, 10f));
+        Wall(new Vector3(10f, 0f, 10f)).GetComponent<Attackable>().HP.Value = 40f;
         Main.player.transform.position = new Vector3(5f, 0.8f, 5f);
         Main.xp.Value = 100f;
         Main.hp.Value = 80f;
@@ -176,6 +183,7 @@ public class GameJobsTests
         Assert.Equal(Id.Bow, Main.ui.weaponItem.id);
         Assert.NotNull(Main.weaponGO);
         Assert.Equal(new Vector3(10f, 0f, 10f), Main.buildTrans.GetChild(0).position);
+        Assert.Equal(40f, Main.buildTrans.GetChild(0).GetComponent<Attackable>().HP.Value);
         Assert.Equal(new Vector2(5f, 5f), new Vector2(Main.player.transform.position.x, Main.player.transform.position.z));
         Assert.Equal(1, Main.level.Value);
         Main.inventar.RemoveItem(Id.Wood, 3);
@@ -210,6 +218,15 @@ public class GameJobsTests
         o = Play.Do("tap b_inventarOpen");
         Assert.Contains("inventar_list/Wood: 5", o);
         Assert.Equal(3, Host.FindAll("b_selected").Count);
+        // One item used up and two gained since the last opening: a row for each of them.
+        Play.Do("tap b_inventarClose");
+        Main.inventar.RemoveItem(Id.WoodenWall, 1);
+        Give(Id.Axe, 1);
+        Give(Id.Stone, 2);
+        o = Play.Do("tap b_inventarOpen");
+        Assert.Contains("inventar_list/Axe: 1", o);
+        Assert.Contains("inventar_list/Stone: 2", o);
+        Assert.Equal(4, Host.FindAll("b_selected").Count);
     }
 
     [Fact]

@@ -92,6 +92,15 @@ public class WorldJobsTests
         Assert.Equal(0, b.obj.layer);
         Assert.True(M.isBuild.Value);
         Assert.Equal(1, Play.Count(Id.WoodenWall));
+
+        // Cancelled while over the chest, then started again over open ground: not blocked.
+        Play.Do("mouse 0 -25", "wait 0.4");
+        Assert.False(b.isCanBuild);
+        Play.Do("tap b_cancel_build", "mouse 90 0");
+        Use(Id.WoodenWall);
+        Play.Do("wait 0.4");
+        Assert.False(Red(b));
+        Assert.True(build.interactable);
     }
 
     [Fact]
