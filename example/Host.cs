@@ -242,8 +242,8 @@ public class Host : IDisposable
                 if (text.enabled && text.color.a * alpha > 0.001f && text.text.Length > 0) texts.Add(Show(text));
             for (int i = 0; i < t.childCount; i++) Collect(t.GetChild(i), alpha);
         }
-        foreach (GameObject root in Scenes.Roots.ToArray())
-            if (root != null && root.activeInHierarchy) Collect(root.transform, 1f);
+        foreach (GameObject root in Engine.RootObjects())
+            if (root.activeInHierarchy) Collect(root.transform, 1f);
         Dictionary<string, int> seen = new();
         Dictionary<string, (int, string)> now = new();
         foreach ((string label, int id, string value) in texts)
@@ -284,8 +284,8 @@ public class Host : IDisposable
             list.Add(t.gameObject);
             for (int i = 0; i < t.childCount; i++) Add(t.GetChild(i));
         }
-        foreach (GameObject root in Scenes.Roots.ToArray())
-            if (root != null && root.activeInHierarchy) Add(root.transform);
+        foreach (GameObject root in Engine.RootObjects())
+            if (root.activeInHierarchy) Add(root.transform);
         return list;
     }
 

@@ -22,6 +22,8 @@ public static class Scenes
     }
 
     public const int LayerDefault = 0, LayerIgnoreRaycast = 2, LayerWater = 4, LayerGround = 9, LayerBuilt = 14;
+    // What the action takes but a swing does not hit: the loot chest, the pickups, a landed arrow.
+    public const int LayerTake = 10;
 
     public static readonly Vector3 TerrainSize = new(100f, 10f, 100f), PoolMin = new(30f, -8f, -5f), PoolMax = new(40f, 0.5f, 5f);
 
@@ -118,6 +120,7 @@ public static class Scenes
         // The arrow: both the item and the bow's bullet prefab.
         SceneObject arrow = Item(prefabs, ItemId.Arrow, "Arrow");
         GameObject arrowGo = arrow.gameObject;
+        arrowGo.layer = LayerTake;
         Rigidbody arrowBody = Body(arrowGo);
         TrailRenderer arrowTrail = arrowGo.AddComponent<TrailRenderer>();
         arrowTrail.enabled = false;
@@ -126,6 +129,9 @@ public static class Scenes
         Arrow arrowScript = arrowGo.AddComponent<Arrow>();
         arrowScript.trail = arrowTrail; arrowScript.rigibody = arrowBody; arrowScript.ColliderTake = arrowTake;
         arrowScript.layerMask = ~((1 << LayerIgnoreRaycast) | (1 << LayerWater));
+        // A landed arrow is taken with the action, with any arrow that struck it.
+        arrowGo.AddComponent<PickupObject>().isTake = new(false);
+        Drops(arrowGo, Drop(arrow, 1));
 
         SceneObject bow = Weapon(prefabs, ItemId.Bow, "Bow", 0.1f, 0.8f, 2, false, 10f, Dmg(SceneObject.Type.enemy, 25f));
         GameObject arrowPath = Child("arrow_path", bow.gameObject);
@@ -203,6 +209,7 @@ public static class Scenes
         Player player = BuildPlayer(out Camera cam);
 
         GameObject chestGo = Root("LootChest");
+        chestGo.layer = LayerTake;
         chestGo.transform.position = V3(4f, 0f, 6f);
         So(chestGo, 30, "Chest", false, SceneObject.Type.other);
         Box(chestGo, V3(0f, 0.5f, 0f), V3(1.2f, 1f, 0.8f));
@@ -239,7 +246,7 @@ public static class Scenes
         SpawnResources spawn = Root("SpawnResources").AddComponent<SpawnResources>();
         spawn.terrain = terrain;
         // Only a ray that hits the ground first places: not over what stands on it or the pool.
-        spawn.layer = (1 << LayerGround) | (1 << LayerDefault) | (1 << LayerWater);
+        spawn.layer = (1 << LayerGround) | (1 << LayerDefault) | (1 << LayerWater) | (1 << LayerTake);
         spawn.pathTrans = spawned.transform;
         spawn.itemList = [Spawn(tree, 0f, 2), Spawn(rock, 0f, 2), Spawn(branch, 0.15f, 2), Spawn(pebbles, 0.15f, 1), Spawn(bush, 0f, 1)];
         spawn.countItem = 16;
@@ -253,8 +260,10 @@ public static class Scenes
         main.builder = builder; main.spawnResources = spawn; main.buildTrans = buildings.transform;
         main.isAction = new(false); main.isBuild = new(false); main.isPause = new(false);
         main.hp = new(100f); main.food = new(100f); main.xp = new(0f); main.level = new(0);
-        // The aim hits scene objects and buildings: not the player, the water or the ground.
-        main.LayerMaskAction = main.LayerMaskMeleeAttack = ~((1 << LayerIgnoreRaycast) | (1 << LayerWater) | (1 << LayerGround));
+        // The aim hits scene objects and buildings: not the player, the water or the ground; a swing
+        // leaves out what can only be taken.
+        main.LayerMaskAction = ~((1 << LayerIgnoreRaycast) | (1 << LayerWater) | (1 << LayerGround));
+        main.LayerMaskMeleeAttack = main.LayerMaskAction & ~(1 << LayerTake);
         main.timeShowIndicator = new(0f);
         main.xpLevelUpList = [];
         for (int i = 1; i <= 50; i++) main.xpLevelUpList.Add(100f * i);
@@ -515,6 +524,7 @@ public static class Scenes
         Box(go, center, size);
         if (!pickup) Hp(go, 40f);
         Drops(go, drop);
+        if (pickup) go.layer = LayerTake;
         if (pickup) go.AddComponent<PickupObject>().isTake = new(false);
         return so;
     }

@@ -112,6 +112,11 @@ public class GameJobsTests
         Assert.Contains("message_text: Add 3 Wood", o);
         Assert.Equal(3, Play.Count(Id.Wood));
         Assert.True(tree == null);
+        // A swing passes by what can only be taken.
+        Near("LootChest");
+        o = Play.Do("down b_attack", "wait 1", "up b_attack");
+        Assert.Contains("sound: miss", o);
+        Assert.DoesNotContain("Exception", o);
     }
 
     [Fact]

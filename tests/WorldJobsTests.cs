@@ -133,7 +133,7 @@ public class WorldJobsTests
     public void Job16_Bow_Rule_ArrowDamagesBot_SticksInObject()
     {
         Play.Start();
-        M.inventar.AddDropItem(Id.Arrow, 3);
+        M.inventar.AddDropItem(Id.Arrow, 5);
         Place(new Vector3(-4.35f, 0.8f, 2f), 0f, 0f);
         Use(Id.Bow);
         Play.Do("wait 1");
@@ -161,6 +161,21 @@ public class WorldJobsTests
         Play.Do("wait 0.6");
         Assert.True(shot == null);
         Assert.True(stuck != null);
+
+        // A second arrow strikes a landed one and joins its drops; the action takes both.
+        Place(new Vector3(0f, 0.8f, -20f), 0f, 2f);
+        Play.Do("wait 1");
+        Arrow landed = bow.arrow;
+        Play.Do("down b_attack", "up b_attack", "wait 1.2");
+        Arrow second = bow.arrow;
+        Play.Do("down b_attack", "up b_attack", "wait 1.2");
+        Assert.Equal(landed.transform, second.transform.parent);
+        int held = Play.Count(Id.Arrow);
+        // From beyond it, so that the landed arrow is the nearest.
+        Place(new Vector3(landed.transform.position.x, 0.8f, landed.transform.position.z + 3f), 180f, 0f);
+        Assert.Contains("sound: pickup", Play.Do("look bullet", "wait 0.3", "tap b_ActionLoot"));
+        Assert.Equal(held + 2, Play.Count(Id.Arrow));
+        Assert.True(landed == null);
     }
 
     [Fact]
@@ -404,6 +419,12 @@ public class WorldJobsTests
         VSound.mute = false;
         VSound.volume = 1f;
         Assert.False(button.mute);
+        // With time stopped a clip still ends in real time, so every tap sounds.
+        Play.Do("tap b_inventarClose", "key P");
+        string taps = string.Empty;
+        for (int i = 0; i < 6; i++)
+            taps += Play.Do("tap b_inventarOpen", "wait 0.3", "tap b_inventarClose", "wait 0.3");
+        Assert.Equal(12, taps.Split("sound: Button").Length - 1);
     }
 
     [Fact]

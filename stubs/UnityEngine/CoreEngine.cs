@@ -61,6 +61,9 @@ namespace UnityEngine
             Input.EndFrame();
         }
 
+        // Every root object of the loaded scene, those the game made too: the host walks them.
+        public static List<GameObject> RootObjects() => GameObject.Roots();
+
         public static void Reset()
         {
             GameObject.DestroyAll();

@@ -328,11 +328,14 @@ namespace UnityEngine
             }
         }
 
+        // The root objects, in the order they were made.
+        internal static List<GameObject> Roots() => all.FindAll(go => go.transform.parent == null);
+
         internal static void DestroyAll()
         {
-            foreach (GameObject go in all.ToArray())
+            foreach (GameObject go in Roots())
             {
-                if (!go.IsDestroyed && go.transform.parent == null)
+                if (!go.IsDestroyed)
                     go.DestroyHierarchy();
             }
         }

@@ -53,7 +53,8 @@ namespace UnityEngine
 
         public float volume { get => m_Volume; set => m_Volume = value < 0f ? 0f : (value > 1f ? 1f : value); }
 
-        public bool isPlaying => playing = playing && clip != null && Time.time < endTime;
+        // Audio plays in real time, whatever the time scale.
+        public bool isPlaying => playing = playing && clip != null && Time.unscaledTime < endTime;
 
         // Unity starts a play-on-awake source whenever it is enabled.
         private void OnEnable()
@@ -71,7 +72,7 @@ namespace UnityEngine
             else if (clip != null)
             {
                 playing = true;
-                endTime = Time.time + clip.length;
+                endTime = Time.unscaledTime + clip.length;
                 Played?.Invoke(this, clip);
             }
         }
@@ -118,7 +119,7 @@ namespace UnityEngine
             {
                 string env = Environment.GetEnvironmentVariable("GAME_PREFS_FILE");
                 string path = !string.IsNullOrEmpty(env) ? Path.GetFullPath(env)
-                    : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Game", "prefs.txt");
+                    : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.DoNotVerify), "Game", "prefs.txt");
                 if (values == null || path != loadedPath)
                 {
                     values = Read(path);
