@@ -62,6 +62,7 @@ public class Bot : MonoBehaviour
                     return hit.point;
                 else point = main.randPos();
             }
+            else point = main.randPos();
         }
     }
     public void Init()

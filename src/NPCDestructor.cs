@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Removes a dead creature only once it leaves every camera's view.
+/// Removes a dead creature only once it is out of every camera's view.
 /// </summary>
 public class NPCDestructor : MonoBehaviour
 {
@@ -10,6 +10,13 @@ public class NPCDestructor : MonoBehaviour
     void Start()
     {
         enemy_script = GetComponentInParent<Enemy>();
+    }
+
+    void Update()
+    {
+        // A creature that dies already out of view gets no further OnBecameInvisible.
+        if (enemy_script.Dead && !GetComponent<Renderer>().isVisible)
+            Destroy(enemy_script.gameObject);
     }
 
     private void OnBecameInvisible()

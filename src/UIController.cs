@@ -158,8 +158,8 @@ public class UIController : MonoBehaviour {
 			// threshold of 100, an xp of 130 becomes xp 30 at the next level.
 			if(value >= main.xpLevelUpList[main.level.Value])
 			{
-				main.xp.Value = value - main.xpLevelUpList[main.level.Value];
 				main.level.Value++;
+				main.xp.Value = value - main.xpLevelUpList[main.level.Value - 1];
 			}
 			// The text and fill are read after any level-up, so they show the remainder against
 			// the new level's threshold.

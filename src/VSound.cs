@@ -66,8 +66,8 @@ public class VSound : MonoBehaviour {
                 break;
             }
         } while (clip != null);
-        // The unnumbered clip is loaded from the Resources root, not from the Sounds folder.
-        clip = Resources.Load<AudioClip>(clipName);
+        // The unnumbered clip is loaded from the Sounds folder too.
+        clip = Resources.Load<AudioClip>(RESOURCES_SOUND_PATH + "/" + clipName);
         if (clip != null) {
             _temp.Add(New(clip));
         }

@@ -1,5 +1,6 @@
 // Job 28 (the Menu scene) and job 31 (PlayerPrefsSerializer) of JOBS.md.
 using System.Collections.Generic;
+using System.Runtime.Serialization;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -56,5 +57,8 @@ public class MenuAndSaveTests
         Assert.Null(PlayerPrefsSerializer.Load("missing"));
         Assert.Null(PlayerPrefsSerializer.Load<DataBase>("missing"));
         Assert.Equal(0, PlayerPrefsSerializer.Load<int>("missing"));
+        // Settings data edited outside the game to hold another type is refused, not built.
+        PlayerPrefsSerializer.Save("data", new Dictionary<string, int> { ["a"] = 1 });
+        Assert.Throws<SerializationException>(() => PlayerPrefsSerializer.Load("data"));
     }
 }

@@ -3,6 +3,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;
@@ -270,6 +271,13 @@ public class WorldJobsTests
         Play.Do("wait 1");
         Assert.True(wolf.DistanceToPlayer() < 12f, "chases: " + wolf.DistanceToPlayer());
         Assert.True(deer.DistanceToPlayer() > 11f, "flees: " + deer.DistanceToPlayer());
+
+        // A zone with no ground under it: the bot is put on the ground at a random point instead.
+        SpawnZone sunk = Zone("SpawnZone_deer");
+        sunk.transform.position += Vector3.down * 30f;
+        Task<Bot> spawn = Task.Run(sunk.Spawn);
+        Assert.True(spawn.Wait(5000), "Init never returns");
+        Assert.True(spawn.Result.transform.position.y > -9f);
     }
 
     [Fact]

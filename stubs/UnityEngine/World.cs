@@ -82,6 +82,8 @@ namespace UnityEngine
 
         public bool enabled { get; set; } = true;
 
+        public bool isVisible => m_IsVisible;
+
         public Bounds bounds
         {
             get
