@@ -175,10 +175,9 @@ public class Enemy : MonoBehaviour, IDamagable
 
     void CowardBehaviourUpdate()
     {
-        var target_pos = new Vector3();
         // Flee point is this position mirrored away from the target. With self at (0,0,0) and
         // target at (3,0,4), the destination is (-3,0,-4), which is recomputed every frame.
-        target_pos = Position + (Position - object_of_interest.position);
+        var target_pos = Position + (Position - object_of_interest.position);
         motion_target = target_pos;
         agent.SetDestination(target_pos);
     }

@@ -9,8 +9,8 @@ public class LootAddObject : MonoBehaviour {
     public void showLoot()
     {
         var main = MainController.Instance;
-        int count11 = main.ui.ItemBoxLootList.Count;
-        for (int i = 0; i < count11; i++)
+        int lootButtonCount = main.ui.ItemBoxLootList.Count;
+        for (int i = 0; i < lootButtonCount; i++)
         {
            // Equals(null) also matches destroyed Unity objects, so already destroyed buttons are
            // skipped.

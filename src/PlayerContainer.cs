@@ -18,7 +18,6 @@ public class PlayerContainer : Container
 
     protected override void SetSlot(int so_id, int count)
     {
-        var SO = SOCollection.GetInfo(so_id);
         var button = System.Array.Find(buttons, b => b.id <= 0);
 
         button.Set(SOCollection.GetInfo(so_id), count);

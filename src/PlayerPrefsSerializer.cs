@@ -55,8 +55,7 @@ public class PlayerPrefsSerializer
         }
 
         MemoryStream memoryStream = new MemoryStream(Convert.FromBase64String(dataAsString));
-        object returnObject = bf.Deserialize(memoryStream);
-        return returnObject;
+        return bf.Deserialize(memoryStream);
     }
 
     /// <summary>
@@ -71,9 +70,8 @@ public class PlayerPrefsSerializer
         }
         string dataAsString = PlayerPrefs.GetString(prefKey);
 
-        MemoryStream MemoryStream = new MemoryStream(Convert.FromBase64String(dataAsString));
-        var returnObject = (T)bf.Deserialize(MemoryStream);
-        return returnObject;
+        MemoryStream memoryStream = new MemoryStream(Convert.FromBase64String(dataAsString));
+        return (T)bf.Deserialize(memoryStream);
     }
 
 }

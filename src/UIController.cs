@@ -237,19 +237,17 @@ public class UIController : MonoBehaviour {
 	{
 		for(int i = 0; i < craftInstractionList.Count; i++)
 		{
-			bool bCan = false;
+			bool bCannot = false;
 			for(int j = 0;j<craftInstractionList[i].comList.Count; j++)
 			{
 				if(!main.inventar.inventarDictionary.ContainsKey(craftInstractionList[i].comList[j].soCom.ID) 
 					|| craftInstractionList[i].comList[j].count > main.inventar.inventarDictionary[craftInstractionList[i].comList[j].soCom.ID])
 				{
-					// Here bCan means "cannot craft", which is the reverse of its meaning in
-					// craftInstructionSelected.
-					bCan = true;
+					bCannot = true;
 					break;
 				}
 			}
-			imageInstractionList[i].color = bCan ? Color.red : Color.white;
+			imageInstractionList[i].color = bCannot ? Color.red : Color.white;
 		}
 	}
 
@@ -324,7 +322,7 @@ public class UIController : MonoBehaviour {
 		List<int> intList = new List<int>(main.inventar.inventarDictionary.Keys.Except(ItemInventarIdList));
 		for(int i = 0; i< intList.Count; i++)
 		{
-			GameObject ob = GameObject.Instantiate(ItemPrefab) as GameObject;
+			GameObject ob = GameObject.Instantiate(ItemPrefab);
 			ob.transform.parent = InventarRectPath;
 			ob.name ="item";
 			ob.transform.localScale = Vector3.one;
@@ -377,7 +375,7 @@ public class UIController : MonoBehaviour {
 		List<int> intList = new List<int>(main.inventar.inventarDictionary.Keys.Except(ItemInventarIdLootList));
 		for(int i = 0; i< intList.Count; i++)
 		{
-			GameObject ob = GameObject.Instantiate(ItemInventarLootPrefab) as GameObject;
+			GameObject ob = GameObject.Instantiate(ItemInventarLootPrefab);
 			ob.transform.parent = InventarLootRectPath;
 			ob.name ="itemInvent";
 			ob.transform.localScale = Vector3.one;
@@ -447,7 +445,7 @@ public class UIController : MonoBehaviour {
 
 		// This copy of the result icon flies to the backpack button and fades out. It is destroyed
 		// only after both tweens finish.
-		GameObject ob = Instantiate(iconCraft.gameObject) as GameObject;
+		GameObject ob = Instantiate(iconCraft.gameObject);
 		ob.transform.parent = goCraft.transform;
 		ob.GetComponent<RectTransform>().position = iconCraft.gameObject.GetComponent<RectTransform>().position;
 		ob.GetComponent<RectTransform>().DOMove(buttonRukzakTransform.position, 1.5f).SetEase(Ease.InBack).OnComplete(()=>{

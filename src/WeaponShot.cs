@@ -25,10 +25,10 @@ public class WeaponShot : MonoBehaviour {
         main = MainController.Instance;
         // Started by name and stopped when the object is disabled; each enable restarts the 0.5 s
         // reload poll.
-        StartCoroutine("crtKostil");
+        StartCoroutine("crtReload");
     }
 
-    IEnumerator crtKostil() {
+    IEnumerator crtReload() {
         while (true) {
             // Reloads when nothing is nocked and there is inventory ammo, or isAmmoSelf is set.
             if (arrow == null && main.inventar.inventarDictionary.ContainsKey(idBullet)) {
