@@ -1,4 +1,4 @@
-// Jobs 29 (enemies) and 30 (containers): the test is the caller that the Game scene lacks.
+// Enemies and containers: the test is the caller that the Game scene lacks.
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;

@@ -1,4 +1,4 @@
-// Job 28 (the Menu scene) and job 31 (PlayerPrefsSerializer) of JOBS.md.
+// The Menu scene and PlayerPrefsSerializer.
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 using UnityEngine;

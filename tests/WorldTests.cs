@@ -1,5 +1,5 @@
-// Jobs 15 to 27 of JOBS.md (build, bow, fishing, deep water, bots, ads, pause, keys, move,
-// messages, sound) and the rules they rest on, played through the "Game" scene.
+// Build, bow, fishing, deep water, bots, ads, pause, keys, move, messages and sound, and the
+// rules they rest on, played through the "Game" scene.
 using System;
 using System.IO;
 using System.Linq;
@@ -10,7 +10,7 @@ using UnityEngine.UI;
 using Xunit;
 using Id = Scenes.ItemId;
 
-public class WorldJobsTests
+public class WorldTests
 {
     static MainController M => Play.Main;
 
@@ -36,7 +36,7 @@ public class WorldJobsTests
     static bool Red(Builder b) => b.meshSelectBlock.material.color.r > 0.9f && b.meshSelectBlock.material.color.g < 0.1f;
 
     [Fact]
-    public void Job15_Build_PreviewFollowsAim_PlacesOnLayer14_CancelRemovesPreview()
+    public void Build_PreviewFollowsAim_PlacesOnLayer14_CancelRemovesPreview()
     {
         Play.Start();
         M.inventar.AddDropItem(Id.WoodenWall, 1);
@@ -68,7 +68,7 @@ public class WorldJobsTests
     }
 
     [Fact]
-    public void Job15_Build_Rule_OverlapOrNoGround_BlocksPlacement()
+    public void Build_Rule_OverlapOrNoGround_BlocksPlacement()
     {
         Play.Start();
         // Aimed at the ground just before the loot chest (4, 0, 6): the preview stands in it.
@@ -105,7 +105,7 @@ public class WorldJobsTests
     }
 
     [Fact]
-    public void Job16_Bow_NocksArrow_ShotFliesUnderGravity()
+    public void Bow_NocksArrow_ShotFliesUnderGravity()
     {
         Play.Start();
         Place(new Vector3(0f, 0.8f, -20f), 0f, 0f);
@@ -131,7 +131,7 @@ public class WorldJobsTests
     }
 
     [Fact]
-    public void Job16_Bow_Rule_ArrowDamagesBot_SticksInObject()
+    public void Bow_Rule_ArrowDamagesBot_SticksInObject()
     {
         Play.Start();
         M.inventar.AddDropItem(Id.Arrow, 5);
@@ -180,7 +180,7 @@ public class WorldJobsTests
     }
 
     [Fact]
-    public void Job17_Fishing_RodAtWater_ShowsButton_LandsFish()
+    public void Fishing_RodAtWater_ShowsButton_LandsFish()
     {
         Play.Start();
         Place(new Vector3(28f, 0.8f, 0f), 270f, 20f);
@@ -200,7 +200,7 @@ public class WorldJobsTests
     }
 
     [Fact]
-    public void Job18_DeepWater_ShowsUnderWaterButton_DiveSetsUnderWater()
+    public void DeepWater_ShowsUnderWaterButton_DiveSetsUnderWater()
     {
         Play.Start();
         Play.Do("wait 1.1");
@@ -213,7 +213,7 @@ public class WorldJobsTests
     }
 
     [Fact]
-    public void Job19_Bots_Spawn_Wander_Bite_KilledGiveXp_ZoneRespawns()
+    public void Bots_Spawn_Wander_Bite_KilledGiveXp_ZoneRespawns()
     {
         Play.Start();
         SpawnZone wolves = Zone("SpawnZone_wolves");
@@ -255,7 +255,7 @@ public class WorldJobsTests
     }
 
     [Fact]
-    public void Job19_Bots_Rule_CowardFleesWhenHit_AggressiveChases()
+    public void Bots_Rule_CowardFleesWhenHit_AggressiveChases()
     {
         Play.Start();
         M.player.transform.position = new Vector3(-35f, 0.8f, 0f);
@@ -281,7 +281,7 @@ public class WorldJobsTests
     }
 
     [Fact]
-    public void Job20_RewardedAd_AddsHpAndFood_CappedAt100()
+    public void RewardedAd_AddsHpAndFood_CappedAt100()
     {
         Play.Start();
         M.hp.Value = 50f;
@@ -296,7 +296,7 @@ public class WorldJobsTests
     }
 
     [Fact]
-    public void Job21_TimedAd_ShowsEvery240Seconds()
+    public void TimedAd_ShowsEvery240Seconds()
     {
         Play.Start();
         Assert.InRange(M.timer, 239f, 240f);
@@ -307,7 +307,7 @@ public class WorldJobsTests
     }
 
     [Fact]
-    public void Job22_PauseMenu_SavesPosition_LoadsMenu_ShowsAd()
+    public void PauseMenu_SavesPosition_LoadsMenu_ShowsAd()
     {
         Play.Start();
         M.player.transform.position = new Vector3(12f, 0.8f, -9f);
@@ -321,7 +321,7 @@ public class WorldJobsTests
     }
 
     [Fact]
-    public void Job23_BackKey_ClosesNewestWindow_ElsePausesTime()
+    public void BackKey_ClosesNewestWindow_ElsePausesTime()
     {
         Play.Start();
         Play.Do("tap b_inventarOpen", "tap b_craftOpen");
@@ -341,7 +341,7 @@ public class WorldJobsTests
     }
 
     [Fact]
-    public void Job24_KeysPAndTab_ToggleTimeScale_WriteScreenshot()
+    public void KeysPAndTab_ToggleTimeScale_WriteScreenshot()
     {
         Play.Start();
         Play.Do("key P");
@@ -365,7 +365,7 @@ public class WorldJobsTests
     }
 
     [Fact]
-    public void Job25_Move_JoystickAndWasd_Steps_JumpSound()
+    public void Move_JoystickAndWasd_Steps_JumpSound()
     {
         Play.Start();
         Place(new Vector3(0f, 0.8f, -20f), 0f, 0f);
@@ -383,7 +383,7 @@ public class WorldJobsTests
     }
 
     [Fact]
-    public void Job26_Messages_OneAtATime_InOrder_FadingInAndOut()
+    public void Messages_OneAtATime_InOrder_FadingInAndOut()
     {
         Play.Start();
         MessageQueue.Add(new Message("first", 0.5f));
@@ -408,7 +408,7 @@ public class WorldJobsTests
     }
 
     [Fact]
-    public void Job27_Sound_PlaysByName_KeepsMuteAndVolume()
+    public void Sound_PlaysByName_KeepsMuteAndVolume()
     {
         Play.Start();
         Assert.Contains("sound: Button", Play.Do("tap b_inventarOpen"));
@@ -436,7 +436,7 @@ public class WorldJobsTests
     }
 
     [Fact]
-    public void Job27_Sound_Rule_ReplayLayersUpTo10Voices_AlsoAfterASceneChange()
+    public void Sound_Rule_ReplayLayersUpTo10Voices_AlsoAfterASceneChange()
     {
         Play.Start();
         // The pause menu's tap sound is still playing when the scene changes.

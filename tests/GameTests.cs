@@ -1,10 +1,11 @@
-// Jobs 1-14 of JOBS.md (the Game scene), played as a player would, and the rules they rest on.
+// The Game scene (start, HUD, hunger, death, aim, melee, pick-up, loot, saves, inventory, eating,
+// equipping, crafting and levels), played as a player would, and the rules they rest on.
 using System.Linq;
 using UnityEngine;
 using Xunit;
 using Id = Scenes.ItemId;
 
-public class GameJobsTests
+public class GameTests
 {
     static MainController Main => Play.Main;
 
